@@ -1,0 +1,27 @@
+using System;
+namespace GameTables
+{
+	/// <summary>
+	/// Saved link between a resident name id and the floor where it works.
+	/// </summary>
+	public class WorkFloorEntity
+	{
+		#region Constructor and Deconstructor
+		public WorkFloorEntity()
+		{
+		}
+		#endregion
+		/// <summary>
+		/// Same shape as ResidentialFloorEntity; edit both together if their layout must match.
+		/// </summary>
+		public int OID { get; set; }
+		public string avatar_name_id;
+		public int floor_seq;
+		public int extra1i;
+		public int extra2i;
+		public string extra1s;
+		public string extra2s;
+		public DateTime extra_time1;
+		public DateTime extra_time2;
+	}
+}

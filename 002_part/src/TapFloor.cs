@@ -1,0 +1,58 @@
+using UnityEngine;
+
+public class TapFloor : MonoBehaviour 
+{
+	public int Index;
+
+	private FloorController FloorScr;
+
+	private UIButton uiButton;
+
+	//スクリプトアタッチ時に行う
+	private void Awake()
+	{
+		uiButton = GetComponent<UIButton> ();
+
+		//イベント管理の必要性がないため使用しない
+		uiButton.scriptWithMethodToInvoke = null;
+		// These are cleared so the button calls no method itself. Taps reach the floor only
+		// through the delegate added in SetEvent.
+		uiButton.methodToInvoke = string.Empty;
+	}
+
+	public void SetEvent()
+	{
+		IUIObject uiObject = (IUIObject)GetComponent (typeof(IUIObject));
+		uiObject.AddInputDelegate (TapFloorEvent);
+	}
+
+	private void TapFloorEvent(ref POINTER_INFO ptr)
+	{
+		if (UIController.Instance != null &&
+			UIController.Instance.IsOpenMenu ()) {
+			//エリア拡張メニューを開いている場合は対象のイベントを受け取らない
+			return;
+		}
+
+		if (ptr.evt == POINTER_INFO.INPUT_EVENT.TAP) {
+			// FloorScr must be set with SetMainScr before the first tap.
+			FloorScr.TapFloorButton (Index);
+		}
+    }
+
+	public void SetMainScr( FloorController _scr)
+	{
+		FloorScr = _scr;
+	}
+
+	public void SetIndex(int _index)
+	{
+		Index = _index;
+	}
+
+    // 階を追加
+    public void BuildFloor()
+    {
+        UIController.Instance.CallMenu("BuildMenuPanel", 0, true, false, true);
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+using DownInTheValley;
+
+/// <summary>
+/// Declares no members of its own; all behaviour comes from UISubController.
+/// </summary>
+public class UISelectPlayerAvatarController : UISubController 
+{
+}
