@@ -285,7 +285,7 @@ public class ElevatorController : MonoBehaviour
                 int addAvatarNum = FloorManager.Instance.GetBlankBed( targetFloorNo );
                 for (int i = 0; i < addAvatarNum; i++)
                 {
-                    GameObject childAvatar = AvatarManager.CreateAvatar( );
+                    GameObject childAvatar = AvatarManager.CreateAvatar( false );
                     FloorManager.Instance.LiveFloor( childAvatar, targetFloorNo, Vector3.zero, false, false );
                 }
 

@@ -305,7 +305,7 @@ public class EntranceController : FloorController
             // A floor of 0 keeps Update from putting the cat into the elevator.
             floorList[0] = 0;
 
-			GoeSoundManager.playSe(nekoSe, 1.0f, 1.0f,false);
+			BriterenSoundManager.playSe(nekoSe, 1.0f, 1.0f,false);
         }
 
         isCallVisitor = true;

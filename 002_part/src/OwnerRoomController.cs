@@ -1,6 +1,4 @@
 using UnityEngine;
-using GameTables.RivalTower;
-using Wine.DataModel;
 
 
 public class OwnerRoomController : FloorController 

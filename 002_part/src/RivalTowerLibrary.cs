@@ -12,12 +12,12 @@ public class RivalTowerLibrary : MonoBehaviour {
     public static SortedDictionary<int, RivalTowerData> dataList = new SortedDictionary<int, RivalTowerData>();
 
     public void Load() {
-        Hashtable gdeTable = GoeDataTableManager.Instance.GetTable("RivalTowerTable");
+        Hashtable gdeTable = BriterenDataTableManager.Instance.GetTable("RivalTowerTable");
 
         //データを一括で読み込んでいる
         foreach (string key in gdeTable.Keys) {
 
-            Hashtable temp = GoeDataTableManager.Instance.GetTableFromID("RivalTowerTable", key);
+            Hashtable temp = BriterenDataTableManager.Instance.GetTableFromID("RivalTowerTable", key);
             RivalTowerData data = new RivalTowerData();
 
             // Table keys must be integer strings; a non-numeric key makes int.Parse throw and

@@ -1,5 +1,4 @@
 using UnityEngine;
-using DataModel.RivalTowerModel;
 
 
 public class TreasureManager : MonoBehaviour

@@ -62,4 +62,9 @@ public class UIBattleGetCrazyMenuController : UISubController
 		if ( null != getItemSe)
 			BriterenSoundManager.playSe( getItemSe);
 	}
+
+	private void EndPanel()
+	{
+		EndMenu();
+	}
 }

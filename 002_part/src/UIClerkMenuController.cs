@@ -296,6 +296,6 @@ public class UIClerkMenuController : UISubController
 				}
 			}
 		}
-		GoeSoundManager.playSe(seButton, 1f, 1f, false);
+		BriterenSoundManager.playSe(seButton, 1f, 1f, false);
 	}
 } // End of UIClerkMenuController class

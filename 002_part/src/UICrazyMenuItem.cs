@@ -11,7 +11,7 @@ public class UICrazyMenuItem : MonoBehaviour {
 	public UICustomButton[] btnList = new UICustomButton[4];
 	public AudioClip seButton;
 	
-	private MissionData missionData;
+	private RivalTowerData missionData;
 	private UICmListMenuController ctrl;
 	private UIScrollList uiScrollList;
 	private int mIndex;
@@ -45,7 +45,7 @@ public class UICrazyMenuItem : MonoBehaviour {
 	/// Returns how many items are found or placed on a floor; returns 0 and leaves the row unset
 	/// when data is null.
 	/// </summary>
-	public int Setup(int index, MissionData data, UICmListMenuController _ctrl
+	public int Setup(int index, RivalTowerData data, UICmListMenuController _ctrl
 		, UIScrollList _uiSclorrList) {
 		if(data == null) {
 			Debug.LogWarning("Missing RivalTowerData");
@@ -64,7 +64,7 @@ public class UICrazyMenuItem : MonoBehaviour {
 		}
 		int getNum = 0;
 		
-		BattleScoreData scoreData = CrazyTowerDatabaseHelper.Instance.SelectBattleInfo(missionData.Id);
+		BattleScoreData scoreData = CrazyTowerDatabaseHelper.Instance.SelectBattleInfo(missionData.TowerId);
 		
 		if(scoreData != null) {
 			if(scoreData.Win > 0) {
@@ -82,13 +82,13 @@ public class UICrazyMenuItem : MonoBehaviour {
 				tk2dSprite sprite = cmList[i];
 				
 				if(sprite != null) {
-					sprite.spriteId = sprite.GetSpriteIdByName(missionData.CrazyMenuId[i]);
+					sprite.spriteId = sprite.GetSpriteIdByName(missionData.cmNameEn[i]);
 					SetupButton(i, "TapCrazyMenu");
 					
 					Color col = Color.white;
 					
 					isGet[i] = (scoreData.getCrazyMenu(i) != 0)? true : false;
-					int floor = FloorManager.SearchCrazyMenu(missionData.CrazyMenuId[i]);
+					int floor = FloorManager.SearchCrazyMenu(missionData.cmNameEn[i]);
 					// Found and placed shows white; only one of the two shows white at half alpha;
 					// neither shows black. The first three cases all count toward the total.
 					if(isGet[i] && floor > 0) {
@@ -143,7 +143,7 @@ public class UICrazyMenuItem : MonoBehaviour {
 	/// is on a floor.
 	/// </summary>
 	private void SelectCrazyMenu(int index, Transform trans) {
-		ItemData crazyMenu = ShopLibrary.GetCrazyMenu(missionData.CrazyMenuId[index]);
+		ItemData crazyMenu = ShopLibrary.GetCrazyMenu(missionData.cmNameEn[index]);
 		ShopData shop = ShopLibrary.GetData(crazyMenu.ShopId);
 		
 		string itemName = "?????";

@@ -162,7 +162,7 @@ public class UIDressupPartsController : UISubController {
 			if(AvatarPartsManager.Instance.BuyParts(this.partsData.Id)) {	//Is Success
 				// Refreshes the selected item so it now shows as owned and fits on tap.
 				Reset();
-				StartCoroutine("Fitting", this.partsData);
+				Fitting(this.partsData);
 			}
 			else {	//Is Not Success
 				popup = UIController.InsufficientJewel(1, this);

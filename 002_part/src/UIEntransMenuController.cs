@@ -72,7 +72,7 @@ public class UIEntransMenuController : UISubController
     // 슬롯 건설 체크
     public void CheckBuySlot()
     {
-        GoeSoundManager.playSe(seButton, 1f, 1f, false);
+        BriterenSoundManager.playSe(seButton, 1f, 1f, false);
 
         // Same 1-based lookup as Init; returning at or past the array end keeps a max-level tap
         // from opening a popup.
@@ -119,7 +119,7 @@ public class UIEntransMenuController : UISubController
             myAppData.UpgradeSlot();
             UIController.Instance.EndMenu(-1); // 서브메뉴 종료
 
-            GoeSoundManager.playSe(seUpgrade, 1f, 1f, false);
+            BriterenSoundManager.playSe(seUpgrade, 1f, 1f, false);
         }
         else
         {
@@ -132,7 +132,7 @@ public class UIEntransMenuController : UISubController
     // 엘리베이터 건설 체크
     public void CheckBuyElv()
     {
-        GoeSoundManager.playSe(seButton, 1f, 1f, false);
+        BriterenSoundManager.playSe(seButton, 1f, 1f, false);
 
         int index = (myAppData.ElvLevel - 1);
 
@@ -175,7 +175,7 @@ public class UIEntransMenuController : UISubController
             ElevatorController.Instance.UpgradeElevator(myAppData.ElvLevel);
 
             UIController.Instance.EndMenu(-1); // 서브메뉴 종료
-            GoeSoundManager.playSe(seUpgrade, 1f, 1f, false);
+            BriterenSoundManager.playSe(seUpgrade, 1f, 1f, false);
         }
         else
         {

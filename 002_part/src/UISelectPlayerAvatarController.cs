@@ -1,5 +1,4 @@
 using UnityEngine;
-using DownInTheValley;
 
 /// <summary>
 /// Declares no members of its own; all behaviour comes from UISubController.

@@ -1,0 +1,94 @@
+using UnityEngine;
+
+/// <summary>
+/// The shared pop-up (/UIController/PopUpMenu). Its Next, Back and X buttons call the
+/// listener's TapPopUpNextButton, TapPopUpBackButton and TapPopUpCloseButton.
+/// </summary>
+public class UIPopUpMenu : MonoBehaviour
+{
+	public GameObject baseObject;
+	public SpriteText titleLabel;
+	public SpriteText messageLabel;
+	public tk2dSprite iconSprite;
+	public UIButton nextButton;
+	public UIButton backButton;
+	public UIButton xButton;
+
+	MonoBehaviour listener;
+	bool isHidden = true;
+
+	public int No { get; set; }
+
+	public bool IsHidden {
+		get { return isHidden; }
+	}
+
+	void Awake()
+	{
+		Hide( true );
+	}
+
+	// isNegative: a Back (no) button is offered besides Next
+	public void Setup(string title, string message, string icon, MonoBehaviour listener, bool isNegative = false)
+	{
+		this.listener = listener;
+		titleLabel.Text = title;
+		messageLabel.Text = message;
+		if( iconSprite != null ) {
+			if( string.IsNullOrEmpty( icon ) ) {
+				iconSprite.Hide( true );
+			}
+			else {
+				iconSprite.spriteId = iconSprite.GetSpriteIdByName( icon );
+				iconSprite.Hide( false );
+			}
+		}
+		nextButton.Hide( false );
+		xButton.Hide( false );
+		backButton.Hide( !isNegative );
+		nextButton.spriteText.Text = LanguageLibrary.GetText( "PopUpNext" );
+		backButton.spriteText.Text = LanguageLibrary.GetText( "PopUpBack" );
+	}
+
+	public void Hide(bool hide)
+	{
+		isHidden = hide;
+		if( baseObject != null ) {
+			baseObject.active = !hide;
+		}
+		if( !hide ) {
+			Debug.Log( "PopUp: " + titleLabel.Text + " / " + messageLabel.Text );
+		}
+	}
+
+	// done with: closes the pop-up
+	public void Call()
+	{
+		Hide( true );
+	}
+
+	void TapNextButton()
+	{
+		Tap( "TapPopUpNextButton" );
+	}
+
+	void TapBackButton()
+	{
+		Tap( "TapPopUpBackButton" );
+	}
+
+	void TapCloseButton()
+	{
+		Tap( "TapPopUpCloseButton" );
+	}
+
+	void Tap(string method)
+	{
+		if( listener != null ) {
+			UIController.CallHidden( listener, method );
+		}
+		else {
+			Hide( true );
+		}
+	}
+}
