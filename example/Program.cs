@@ -130,8 +130,11 @@ public static class Program
 			line += " \"" + label.Text + "\"";
 		}
 		tk2dSprite sprite = go.GetComponent<tk2dSprite>();
-		if( sprite != null && !sprite.IsHidden() && !string.IsNullOrEmpty( sprite.CurrentSpriteName ) ) {
+		if( sprite != null && !sprite.IsHidden() && !string.IsNullOrEmpty( sprite.CurrentSpriteName ) && ( go.renderer == null || go.renderer.enabled ) ) {
 			line += " [" + sprite.CurrentSpriteName + "]";
+			if( !sprite.color.Equals( Color.white ) ) {
+				line += " " + sprite.color;
+			}
 		}
 		UIButton button = go.GetComponent<UIButton>();
 		if( button != null && ( button.IsHidden() || !button.controlIsEnabled ) ) {

@@ -115,6 +115,17 @@ public class CrazyTowerDatabaseHelper
 		}
 	}
 
+	// two floors changed places: their running events go with them
+	public void SwapEventFloor(int seqA, int seqB)
+	{
+		foreach( EventEntity entity in EventEntityManager.GetEntities() ) {
+			if( entity.event_status == 1 && ( entity.floor_seq == seqA || entity.floor_seq == seqB ) ) {
+				entity.floor_seq = entity.floor_seq == seqA ? seqB : seqA;
+				EventEntityManager.SaveEntity(entity);
+			}
+		}
+	}
+
 	public void InsertNextEventTime(DateTime time)
 	{
 		MiscellEntity entity = SelectMiscell();

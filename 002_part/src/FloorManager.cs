@@ -650,6 +650,7 @@ public class FloorManager : MonoBehaviour
 		}
 		SaveFloor( a );
 		SaveFloor( b );
+		CrazyTowerDatabaseHelper.Instance.SwapEventFloor( from, to );
 	}
 
 	static int SwapFloor( int floor, int floorA, int floorB )

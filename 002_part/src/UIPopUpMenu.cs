@@ -28,7 +28,7 @@ public class UIPopUpMenu : MonoBehaviour
 		Hide( true );
 	}
 
-	// isNegative: a Back (no) button is offered besides Next
+	// shows the pop-up; isNegative: a Back (no) button is offered besides Next
 	public void Setup(string title, string message, string icon, MonoBehaviour listener, bool isNegative = false)
 	{
 		this.listener = listener;
@@ -48,6 +48,8 @@ public class UIPopUpMenu : MonoBehaviour
 		backButton.Hide( !isNegative );
 		nextButton.spriteText.Text = LanguageLibrary.GetText( "PopUpNext" );
 		backButton.spriteText.Text = LanguageLibrary.GetText( "PopUpBack" );
+		Hide( false );
+		Debug.Log( "PopUp: " + title + " / " + message );
 	}
 
 	public void Hide(bool hide)
@@ -55,9 +57,6 @@ public class UIPopUpMenu : MonoBehaviour
 		isHidden = hide;
 		if( baseObject != null ) {
 			baseObject.active = !hide;
-		}
-		if( !hide ) {
-			Debug.Log( "PopUp: " + titleLabel.Text + " / " + messageLabel.Text );
 		}
 	}
 

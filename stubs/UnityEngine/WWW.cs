@@ -47,7 +47,9 @@ namespace UnityEngine
 		{
 			urlValue = url;
 			if( url.StartsWith("file://") ) {
-				string path = new Uri(url).LocalPath;
+				// "file:///" + an absolute path gives four slashes, which Unity takes too
+				string path = Uri.UnescapeDataString(url.Substring(7)).TrimStart('/');
+				if( !(path.Length > 1 && path[1] == ':') ) path = "/" + path;
 				try {
 					bytesValue = File.ReadAllBytes(path);
 				} catch( Exception e ) {

@@ -13,7 +13,8 @@ public class tk2dSpriteCollectionData : Object
 public class tk2dSprite : MonoBehaviour
 {
 	static readonly Dictionary<string, int> ids = new Dictionary<string, int>();
-	static readonly List<string> names = new List<string>();
+	// id 0 is the unset sprite; names get ids from 1 on
+	static readonly List<string> names = new List<string> { null };
 
 	public Color color = Color.white;
 	public tk2dSpriteCollectionData collection;
@@ -24,7 +25,7 @@ public class tk2dSprite : MonoBehaviour
 
 	public int spriteId { get { return _spriteId; } set { _spriteId = value; } }
 
-	// Name of the sprite shown, or null for an id no name was given.
+	// Name of the sprite shown, or null when no name gave its id.
 	public string CurrentSpriteName
 	{
 		get { lock (ids) { return _spriteId >= 0 && _spriteId < names.Count ? names[_spriteId] : null; } }
