@@ -51,16 +51,9 @@ public static class BattleScene
 
 		GameObject arm = new GameObject( "Arm" );
 		ArmController ac = arm.AddComponent<ArmController>();
-		ac.seHit = Clip( "hit" );
+		ac.seHit = SceneKit.Clip( "hit" );
 		ac.parts = new tk2dSprite[] { SceneKit.Sprite( arm, "arm" ), SceneKit.Sprite( arm, "hand" ) };
 		ac.tank = SceneKit.Sprite( arm, "tank" );
-	}
-
-	static AudioClip Clip( string name )
-	{
-		AudioClip clip = new AudioClip();
-		clip.name = name;
-		return clip;
 	}
 
 	// a sprite showing spriteName, as the scene's art sets it
@@ -73,8 +66,7 @@ public static class BattleScene
 
 	static GameObject Panel( GameObject ui, string name )
 	{
-		GameObject panel = SceneKit.Child( ui, name );
-		panel.AddComponent<UIPanel>();
+		GameObject panel = SceneKit.Panel( ui, name );
 		panel.active = false;
 		return panel;
 	}
@@ -102,9 +94,9 @@ public static class BattleScene
 			c.bullet2Effect[ i ].duration = 0.3f;
 		}
 		c.skipButton = SceneKit.Button( panel, "SkipButton", null, null, "Skip" );
-		c.footStepSe = Clip( "footstep" );
-		c.throwSe = Clip( "throw" );
-		c.hitSe = Clip( "hit" );
+		c.footStepSe = SceneKit.Clip( "footstep" );
+		c.throwSe = SceneKit.Clip( "throw" );
+		c.hitSe = SceneKit.Clip( "hit" );
 	}
 
 	static void CompletePanel( GameObject ui )
@@ -119,7 +111,7 @@ public static class BattleScene
 			SceneKit.Label( panel, "ResultLabel" ),
 		};
 		c.loverAvatar = SceneKit.Add<UIAvatar>( panel, "LoverAvatar" );
-		c.seGetLover = Clip( "getlover" );
+		c.seGetLover = SceneKit.Clip( "getlover" );
 	}
 
 	static void GetCrazyMenuPanel( GameObject ui )
@@ -133,7 +125,7 @@ public static class BattleScene
 		c.shopSprite = SceneKit.Sprite( panel, "ShopSprite" );
 		c.shopNameLabel = SceneKit.Label( panel, "ShopNameLabel" );
 		c.resultLabel = SceneKit.Label( panel, "ResultLabel" );
-		c.getItemSe = Clip( "getitem" );
+		c.getItemSe = SceneKit.Clip( "getitem" );
 	}
 
 	static void LoverListPanel( GameObject ui )
@@ -181,7 +173,7 @@ public static class BattleScene
 			item.cmList[ i ].spriteId = item.cmList[ i ].GetSpriteIdByName( "cm_unknown" );
 			item.btnList[ i ] = cm.AddComponent<UICustomButton>();
 		}
-		item.seButton = Clip( "button" );
+		item.seButton = SceneKit.Clip( "button" );
 		c.poolPrefab = row;
 	}
 

@@ -10,7 +10,7 @@ public static class EntranceScene
 		Host.RegisterResource( "AvatarRes/Cat", CatPrefab() );
 		GameObject entrance = Resources.Load( "FloorRes/Entrance" ) as GameObject;
 		if( entrance != null ) {
-			entrance.GetComponent<EntranceController>().nekoSe = Clip( "se_cat" );
+			entrance.GetComponent<EntranceController>().nekoSe = SceneKit.Clip( "se_cat" );
 		}
 
 		// the elevator runs up the shaft at the entrance's right; floor 0 is at y 0
@@ -26,7 +26,7 @@ public static class EntranceScene
 		elevator.wait = new float[] { 1.5f, 1.2f, 1.0f, 0.8f };
 		elvCtrl.elevator = elevator;
 
-		new GameObject( "EventManager" ).AddComponent<EventManager>().seEvent = Clip( "se_event" );
+		new GameObject( "EventManager" ).AddComponent<EventManager>().seEvent = SceneKit.Clip( "se_event" );
 
 		GameObject camera = GameObject.Find( "Main Camera" );
 		camera.AddComponent<InfMobileInputManager>();
@@ -55,21 +55,14 @@ public static class EntranceScene
 		Host.SetTouches();
 	}
 
-	static AudioClip Clip( string name )
-	{
-		AudioClip clip = new AudioClip();
-		clip.name = name;
-		return clip;
-	}
-
 	// three lines: middle, upper, lower
 	static GameObject SlotPrefab()
 	{
 		GameObject slot = Host.NewPrefab( "Slot" );
 		Slot s = slot.AddComponent<Slot>();
 		s.lines = new tk2dSprite[] { SceneKit.Sprite( slot, "Line1" ), SceneKit.Sprite( slot, "Line2" ), SceneKit.Sprite( slot, "Line3" ) };
-		s.seSpin = Clip( "se_slot_spin" );
-		s.seStop = Clip( "se_slot_stop" );
+		s.seSpin = SceneKit.Clip( "se_slot_spin" );
+		s.seStop = SceneKit.Clip( "se_slot_stop" );
 		return slot;
 	}
 
@@ -102,9 +95,7 @@ public static class EntranceScene
 
 	static T Panel<T>( GameObject ui, string name ) where T : UISubController
 	{
-		GameObject panel = SceneKit.Child( ui, name );
-		panel.AddComponent<UIPanel>();
-		return panel.AddComponent<T>();
+		return SceneKit.Panel( ui, name ).AddComponent<T>();
 	}
 
 	static void EntranceMenuPanel( GameObject ui )
@@ -112,8 +103,8 @@ public static class EntranceScene
 		UIEntransMenuController c = Panel<UIEntransMenuController>( ui, "EntranceMenuPanel" );
 		c.slotMenu = BuyMenu( c.gameObject, "SlotMenu", "SlotUpgradeName", "SlotMaxLabel" );
 		c.elvMenu = BuyMenu( c.gameObject, "ElvMenu", "ElvUpgradeName", "ElvMaxLabel" );
-		c.seButton = Clip( "se_button" );
-		c.seUpgrade = Clip( "se_upgrade" );
+		c.seButton = SceneKit.Clip( "se_button" );
+		c.seUpgrade = SceneKit.Clip( "se_upgrade" );
 	}
 
 	static void SlotMenuPanel( GameObject ui )
@@ -121,15 +112,15 @@ public static class EntranceScene
 		UISlotMenuController c = Panel<UISlotMenuController>( ui, "SlotMenuPanel" );
 		c.menu = BuyMenu( c.gameObject, "Menu", "SlotUpgradeName", "SlotMaxLabel" );
 		c.miscsObject = new GameObject[] { SceneKit.Label( c.gameObject, "LinesNote", "3 lines" ).gameObject };
-		c.seButton = Clip( "se_button" );
-		c.seUpgrade = Clip( "se_upgrade" );
+		c.seButton = SceneKit.Clip( "se_button" );
+		c.seUpgrade = SceneKit.Clip( "se_upgrade" );
 	}
 
 	static void ElvMenuPanel( GameObject ui )
 	{
 		UIElvMenuController c = Panel<UIElvMenuController>( ui, "ElvMenuPanel" );
 		c.menu = BuyMenu( c.gameObject, "Menu", "ElvUpgradeName", "ElvMaxLabel" );
-		c.seButton = Clip( "se_button" );
-		c.seUpgrade = Clip( "se_upgrade" );
+		c.seButton = SceneKit.Clip( "se_button" );
+		c.seUpgrade = SceneKit.Clip( "se_upgrade" );
 	}
 }

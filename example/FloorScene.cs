@@ -27,7 +27,7 @@ public static class FloorScene
 		ec.lineLockDown = SceneKit.Sprite( entrance, "LineLockDown" );
 		ec.frontL = SceneKit.Sprite( entrance, "FrontL" );
 		ec.frontR = SceneKit.Sprite( entrance, "FrontR" );
-		ec.nekoSe = Clip( "se_cat" );
+		ec.nekoSe = SceneKit.Clip( "se_cat" );
 		Host.RegisterResource( "FloorRes/Entrance", entrance );
 
 		GameObject owner = FloorPrefab( "OwnerRoom" );
@@ -40,22 +40,14 @@ public static class FloorScene
 		fm.floorPrefab = floor;
 		fm.entrancePrefab = entrance;
 		fm.ownerRoomPrefab = owner;
-		fm.seBuild = Clip( "se_build" );
+		fm.seBuild = SceneKit.Clip( "se_build" );
 
 		GameObject ui = GameObject.Find( "/UIController" );
 		BuildMenuPanel( ui );
 		StoreMenuPanel( ui );
 		ApartmentMenuPanel( ui );
-		GameObject rankUp = SceneKit.Child( ui, "RankUpMenuPanel" );
-		rankUp.AddComponent<UIPanel>();
+		GameObject rankUp = SceneKit.Panel( ui, "RankUpMenuPanel" );
 		rankUp.AddComponent<UIRankUpMenuController>().message = SceneKit.Label( rankUp, "Message" );
-	}
-
-	static AudioClip Clip( string name )
-	{
-		AudioClip clip = new AudioClip();
-		clip.name = name;
-		return clip;
 	}
 
 	// a floor: tap button first (TapFloor reads it when it wakes), sprites and name
@@ -77,8 +69,7 @@ public static class FloorScene
 
 	static void BuildMenuPanel( GameObject ui )
 	{
-		GameObject panel = SceneKit.Child( ui, "BuildMenuPanel" );
-		panel.AddComponent<UIPanel>();
+		GameObject panel = SceneKit.Panel( ui, "BuildMenuPanel" );
 		UIBuildMenuController c = panel.AddComponent<UIBuildMenuController>();
 		c.title = SceneKit.Label( panel, "Title" );
 		c.alertSprite = SceneKit.Sprite( panel, "Alert" );
@@ -93,8 +84,7 @@ public static class FloorScene
 
 	static void StoreMenuPanel( GameObject ui )
 	{
-		GameObject panel = SceneKit.Child( ui, "StoreMenuPanel" );
-		panel.AddComponent<UIPanel>();
+		GameObject panel = SceneKit.Panel( ui, "StoreMenuPanel" );
 		UIStoreMenuController c = panel.AddComponent<UIStoreMenuController>();
 		c.industryIcon = SceneKit.Sprite( panel, "IndustryIcon" );
 		c.storeLevel = SceneKit.Label( panel, "StoreLevel" );
@@ -109,7 +99,7 @@ public static class FloorScene
 		c.delButton = SceneKit.Button( panel, "DeleteButton" );
 		c.dopingButton = SceneKit.Button( panel, "DopingButton" );
 		c.moveFloorButton = SceneKit.Button( panel, "MoveFloorButton" );
-		c.seButton = Clip( "se_button" );
+		c.seButton = SceneKit.Clip( "se_button" );
 	}
 
 	static UIStoreItemMenu StoreItem( GameObject panel, string name, bool isCrazyMenu )
@@ -153,8 +143,7 @@ public static class FloorScene
 
 	static void ApartmentMenuPanel( GameObject ui )
 	{
-		GameObject panel = SceneKit.Child( ui, "ApartmentMenuPanel" );
-		panel.AddComponent<UIPanel>();
+		GameObject panel = SceneKit.Panel( ui, "ApartmentMenuPanel" );
 		UIApartmentMenuController c = panel.AddComponent<UIApartmentMenuController>();
 		c.items = new UIAvatarItemMenu[ ResidentialFloorData.StayMax ];
 		for( int i = 0; i < c.items.Length; i++ ) {
@@ -163,6 +152,6 @@ public static class FloorScene
 		c.label = SceneKit.Label( panel, "Label" );
 		c.deleteButton = SceneKit.Button( panel, "DeleteButton" );
 		c.moveButton = SceneKit.Button( panel, "MoveButton" );
-		c.seButton = Clip( "se_button" );
+		c.seButton = SceneKit.Clip( "se_button" );
 	}
 }

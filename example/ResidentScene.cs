@@ -21,7 +21,7 @@ public static class ResidentScene
 
 		AvatarManager am = SceneKit.Child( null, "AvatarManager" ).AddComponent<AvatarManager>();
 		am.avatarPrefab = avatar;
-		am.seAddFloor = Clip( "se_add_avatar" );
+		am.seAddFloor = SceneKit.Clip( "se_add_avatar" );
 
 		GameObject ui = GameObject.Find( "/UIController" );
 		Transform flats = ui.transform.Find( "ApartmentMenuPanel" );
@@ -104,8 +104,7 @@ public static class ResidentScene
 
 	static void AddAvatarPanel( GameObject ui )
 	{
-		GameObject panel = SceneKit.Child( ui, "AddAvatarPanel" );
-		panel.AddComponent<UIPanel>();
+		GameObject panel = SceneKit.Panel( ui, "AddAvatarPanel" );
 		UIAddAvatarMenuController c = panel.AddComponent<UIAddAvatarMenuController>();
 		c.NPCButton = AddButton( panel, "NPCButton", "Resident", 3 );
 		c.TwitterButton = AddButton( panel, "TwitterButton", "Twitter", 0 );
@@ -114,8 +113,7 @@ public static class ResidentScene
 
 	static void ClerkMenuPanel( GameObject ui, GameObject item )
 	{
-		GameObject panel = SceneKit.Child( ui, "ClerkMenuPanel" );
-		panel.AddComponent<UIPanel>();
+		GameObject panel = SceneKit.Panel( ui, "ClerkMenuPanel" );
 		UIClerkMenuController c = panel.AddComponent<UIClerkMenuController>();
 		c.poolPrefab = item;
 		c.uiScrollList = SceneKit.Add<UICustomScrollList>( panel, "List" );
@@ -127,13 +125,12 @@ public static class ResidentScene
 		}
 		c.noneLabel = SceneKit.Label( panel, "NoneLabel" );
 		c.numberLabel = SceneKit.Label( panel, "Number" );
-		c.seButton = Clip( "se_button" );
+		c.seButton = SceneKit.Clip( "se_button" );
 	}
 
 	static void DressupMenuPanel( GameObject ui )
 	{
-		GameObject panel = SceneKit.Child( ui, "DressupMenuPanel" );
-		panel.AddComponent<UIPanel>();
+		GameObject panel = SceneKit.Panel( ui, "DressupMenuPanel" );
 		UIDressupMenuController c = panel.AddComponent<UIDressupMenuController>();
 		c.buttons = new UIButton[] {
 			SceneKit.Button( panel, "Head", null, "HeadButton", "Head" ),
@@ -148,21 +145,14 @@ public static class ResidentScene
 
 	static void DressupPartsPanel( GameObject ui )
 	{
-		GameObject panel = SceneKit.Child( ui, "DressupPartsPanel" );
-		panel.AddComponent<UIPanel>();
+		GameObject panel = SceneKit.Panel( ui, "DressupPartsPanel" );
 		UIDressupPartsController c = panel.AddComponent<UIDressupPartsController>();
 		c.button = SceneKit.Button( panel, "DecideButton" );
 		c.uiAvatar = SceneKit.Add<UIAvatar>( panel, "Avatar" );
 		c.avatarName = SceneKit.Label( panel, "AvatarName" );
 		c.partsList = SceneKit.Add<UIScrollList>( panel, "PartsList" );
-		c.seFitting = Clip( "se_fitting" );
-		c.seButton = Clip( "se_button" );
+		c.seFitting = SceneKit.Clip( "se_fitting" );
+		c.seButton = SceneKit.Clip( "se_button" );
 	}
 
-	static AudioClip Clip( string name )
-	{
-		AudioClip clip = new AudioClip();
-		clip.name = name;
-		return clip;
-	}
 }

@@ -51,4 +51,20 @@ public static class SceneKit
 	{
 		return Add<tk2dSprite>( parent, path );
 	}
+
+	// A menu panel named name under /UIController (ui), with its UIPanel.
+	public static GameObject Panel( GameObject ui, string name )
+	{
+		GameObject panel = Child( ui, name );
+		panel.AddComponent<UIPanel>();
+		return panel;
+	}
+
+	// A sound by name (no sound device: the name is what the sound log shows).
+	public static AudioClip Clip( string name )
+	{
+		AudioClip clip = new AudioClip();
+		clip.name = name;
+		return clip;
+	}
 }

@@ -32,8 +32,7 @@ public class FloorTests
 
 	static void Tap( string path )
 	{
-		Assert.True( EZInput.Tap( GameObject.Find( path ) ), path );
-		Host.Run( 0.1f );
+		TestGame.Tap( path, 0.1f );
 	}
 
 	static void Build( string industry )

@@ -56,8 +56,7 @@ public class FriendTests : IDisposable
 
 	static void Tap( string path )
 	{
-		Assert.True( EZInput.Tap( GameObject.Find( path ) ), path );
-		Host.Run( 0.2f );
+		TestGame.Tap( path, 0.2f );
 	}
 
 	static string PopUpText()

@@ -8,8 +8,7 @@ public class ResidentTests
 
 	static void Tap( string path )
 	{
-		Assert.True( EZInput.Tap( GameObject.Find( path ) ), path );
-		Host.Frame();
+		TestGame.Tap( path, Host.FrameTime );
 	}
 
 	static void Menu( string name, int id, string avatarId = null )

@@ -39,8 +39,7 @@ public class SocialTests
 
 	static void Tap( string path )
 	{
-		Assert.True( EZInput.Tap( GameObject.Find( path ) ), path );
-		Host.Run( 1f );
+		TestGame.Tap( path, 1f );
 	}
 
 	const string List = "/UIController/AddAvatarListPanel/";

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using UnityEngine;
 using CrazyTowerDatabase;
+using Xunit;
 
 // Shared test start: a fresh save folder and the tower scene as the host builds it.
 public static class TestGame
@@ -28,5 +29,12 @@ public static class TestGame
 		Host.LoadLevel( 4 );
 		Host.Frame();
 		Host.Frame();
+	}
+
+	// Taps the control at the scene path (it must take the tap), then runs that much game time.
+	public static void Tap( string path, float seconds )
+	{
+		Assert.True( EZInput.Tap( GameObject.Find( path ) ), path );
+		Host.Run( seconds );
 	}
 }
