@@ -69,7 +69,7 @@ public static class FriendScene
 
 // The host's entry points of the save files (callers outside the scripts), for `send`:
 // Upload, Download [CTID] (the server's save of CTID, default the player's, replaces the save),
-// Retry GENERATION, Info, RemoveBackup.
+// Retry GENERATION, Info. SaveFileManager's own RemoveBackupData is sent to it directly.
 public class SaveFileHost : MonoBehaviour
 {
 	IEnumerator Upload()
@@ -102,10 +102,5 @@ public class SaveFileHost : MonoBehaviour
 		for( int i = 0; i < times.Length; i++ ) {
 			Debug.Log( "outputFiles_" + i + ".zip: " + ( times[i] == DateTime.MinValue ? "none" : times[i].ToString( "s" ) ) );
 		}
-	}
-
-	void RemoveBackup()
-	{
-		SaveFileManager.Instance.RemoveBackupData();
 	}
 }

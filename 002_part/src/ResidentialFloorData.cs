@@ -59,13 +59,4 @@ public class ResidentialFloorData : FloorData
 		}
 		return -1;
 	}
-
-	public void RemoveStay( string avatarId )
-	{
-		for( int i = 0; i < StayMax; i++ ) {
-			if( stayList[ i ] == avatarId ) {
-				stayList[ i ] = string.Empty;
-			}
-		}
-	}
 }

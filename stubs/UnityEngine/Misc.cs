@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -147,32 +146,11 @@ namespace UnityEngine
 			return Prefs.TryGetValue(key, out v) && v[0] == type ? v[1] : null;
 		}
 
-		public static void SetInt(string key, int value) { Set(key, "int", value.ToString(CultureInfo.InvariantCulture)); }
-		public static void SetFloat(string key, float value) { Set(key, "float", value.ToString("R", CultureInfo.InvariantCulture)); }
 		public static void SetString(string key, string value) { Set(key, "string", value); }
-
-		public static int GetInt(string key, int defaultValue = 0)
-		{
-			string v = Get(key, "int");
-			return v == null ? defaultValue : int.Parse(v, CultureInfo.InvariantCulture);
-		}
-
-		public static float GetFloat(string key, float defaultValue = 0f)
-		{
-			string v = Get(key, "float");
-			return v == null ? defaultValue : float.Parse(v, CultureInfo.InvariantCulture);
-		}
 
 		public static string GetString(string key, string defaultValue = "")
 		{
 			return Get(key, "string") ?? defaultValue;
-		}
-
-		public static bool HasKey(string key) { return Prefs.ContainsKey(key); }
-
-		public static void DeleteKey(string key)
-		{
-			if( Prefs.Remove(key) ) Save();
 		}
 
 		public static void Save()

@@ -30,11 +30,6 @@ namespace UnityEngine
 			if( obj ) Engine.QueueDestroy(obj, t);
 		}
 
-		public static void DestroyImmediate(Object obj)
-		{
-			if( obj ) Engine.DestroyNow(obj);
-		}
-
 		public static Object FindObjectOfType(Type type)
 		{
 			return Engine.SceneComponents().FirstOrDefault(c => type.IsInstanceOfType(c) && c.gameObject.activeInHierarchy);
