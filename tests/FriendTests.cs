@@ -108,11 +108,13 @@ public class FriendTests : IDisposable
 	[Fact]
 	public void UploadZipsTheDatabaseKeepsGenerationsAndPostsIt()
 	{
-		string me = CrazyTowerDatabaseHelper.Instance.SelectGUID();
 		Upload();
+		string me = CrazyTowerDatabaseHelper.Instance.SelectGUID();
 		Assert.Equal( File.ReadAllBytes( Db( "outputFiles_0.zip" ) ), File.ReadAllBytes( Path.Combine( serverDir, "saves", me + ".zip" ) ) );
 		using( ZipFile zip = new ZipFile( Db( "outputFiles_0.zip" ) ) ) {
-			Assert.NotNull( zip.GetEntry( "GameTables.MiscellEntity.GameTables.esqo" ) );
+			using( StreamReader misc = new StreamReader( zip.GetInputStream( zip.GetEntry( "GameTables.MiscellEntity.GameTables.esqo" ) ) ) ) {
+				Assert.Contains( "\"user_uid\":\"" + me + "\"", misc.ReadToEnd() );
+			}
 		}
 		Assert.NotEqual( string.Empty, PlayerPrefs.GetString( "LastUploadTime" ) );
 		Upload();
@@ -125,16 +127,15 @@ public class FriendTests : IDisposable
 	public void ReplaceFromServerRetryGenerationsAndBrokenZipPutsFilesBack()
 	{
 		int coin = ApplicationDataManager.AppData.Coin;
-		string me = CrazyTowerDatabaseHelper.Instance.SelectGUID();
 		Upload();
 		ApplicationDataManager.AppData.AddCoin( 500, false, true );
 		Upload();
 		ApplicationDataManager.AppData.AddCoin( 1000, false, true );
 
-		WWW response = new WWW( Constants.URLs.visit_friend_url + me + "&version=" + CrazyTowerDatabaseHelper.ApplicationVersion );
-		while( !response.isDone ) { }
-		SaveFileManager.Instance.ReplaceSavedFile( response );
-		Host.Run( 0.2f );
+		// a new session downloads the save as the host sends it
+		TestGame.Start();
+		GameObject.Find( "/SaveFileManager" ).GetComponent<SaveFileHost>().StartCoroutine( "Download" );
+		Host.Run( 0.5f );
 		Assert.Equal( coin + 500, ApplicationDataManager.AppData.Coin );
 
 		SaveFileManager.Instance.RetryGameInstance( 1 );

@@ -31,6 +31,7 @@ public class ApplicationDataManager
 			entity.slot_level = 1;
 			entity.energy_level_speed = 1;
 			entity.energy_level_maximum = 1;
+			entity.user_uid = System.Guid.NewGuid().ToString( "N" );
 			helper.UpdateMiscell( entity );
 			Debug.Log( "New game" );
 		}

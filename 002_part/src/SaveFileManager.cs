@@ -600,13 +600,13 @@ public class SaveFileManager : MonoBehaviour
     {
         if (response.error == null)
         {
-            // This replaces the archive last referenced by exportZipFileName.
-            if (File.Exists(filePath + exportZipFileName))
+            // The download replaces the newest generation, which ExtractZip(0) reads.
+            if (File.Exists(filePath + exportZipFileName0))
             {
-                File.Delete(filePath + exportZipFileName);
+                File.Delete(filePath + exportZipFileName0);
             }
 
-            FileStream fos = new FileStream(filePath + exportZipFileName, FileMode.Create, FileAccess.Write);
+            FileStream fos = new FileStream(filePath + exportZipFileName0, FileMode.Create, FileAccess.Write);
             fos.Write(response.bytes, 0, response.bytes.Length);
             fos.Close();
 
