@@ -24,7 +24,7 @@ public class FloorTests
 		foreach( string industry in builds ) {
 			Build( industry );
 			if( !PopUp.IsHidden ) {
-				Tap( "/UIController/PopUpMenu/Base/Button/NextButton" );
+				Tap( "/UIController/PopUpMenu/Base/XButton" );
 			}
 			UIController.Instance.EndMenu();
 		}
@@ -198,7 +198,7 @@ public class FloorTests
 		NewTower( true, "Residential", "Food" );
 		OpenShop( "DopingButton" );
 		Assert.Equal( "There is no staff to boost.", PopUp.messageLabel.Text );
-		Tap( "/UIController/PopUpMenu/Base/Button/NextButton" );
+		Tap( "/UIController/PopUpMenu/Base/Button/BackButton" );
 		string key = Hire();
 		int jewel = App.Jewel;
 		OpenShop( "DopingButton" );
@@ -208,6 +208,9 @@ public class FloorTests
 		Assert.Equal( "x1.25", FloorManager.GetFloorController( Shop ).GetItemStockRateText() );
 		Tap( "/UIController/StoreMenuPanel/DopingButton" );
 		Assert.Equal( "The staff are already full of energy.", PopUp.messageLabel.Text );
+		// a refusal offers no Next to charge again
+		Assert.False( EZInput.Tap( GameObject.Find( "/UIController/PopUpMenu/Base/Button/NextButton" ) ) );
+		Assert.Equal( jewel - GameParameter.FloorDopingJewel, App.Jewel );
 	}
 
 	[Fact]

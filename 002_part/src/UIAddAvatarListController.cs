@@ -219,8 +219,7 @@ public class UIAddAvatarListController : UISubController {
 	
 	// ポップアップのボタンが押された
 	protected override void TapPopUpNextButton() {
-		// Only popup No 0, the insufficient-jewel popup, opens the jewel menu; No 1 (no more
-		// friends) just closes this menu.
+		// Only popup No 0, the insufficient-jewel popup, opens the jewel menu.
 		this.popup.Hide(true);
 		this.viewCamera.enabled = true;
 		Close();
@@ -501,7 +500,7 @@ public class UIAddAvatarListController : UISubController {
 					string title = LanguageLibrary.GetText(data.Title);
 					string message = LanguageLibrary.GetText(data.Text);
 					this.popup.Setup(title, message, data.Icon, this, false);
-					// Number 1 tells TapPopUpNextButton only to close this menu.
+					// Number 1 is this warning, which offers no Next: Back or X closes it.
 					this.popup.No = 1;
 					this.popup.Hide(false);
 				}

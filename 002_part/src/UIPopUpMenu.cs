@@ -28,8 +28,9 @@ public class UIPopUpMenu : MonoBehaviour
 		Hide( true );
 	}
 
-	// shows the pop-up; isNegative: a Back (no) button is offered besides Next
-	public void Setup(string title, string message, string icon, MonoBehaviour listener, bool isNegative = false)
+	// shows the pop-up; isNegative: a confirmation, which offers Next besides Back and X (a
+	// warning or a result offers Back and X only)
+	public void Setup(string title, string message, string icon, MonoBehaviour listener, bool isNegative = true)
 	{
 		this.listener = listener;
 		titleLabel.Text = title;
@@ -43,9 +44,9 @@ public class UIPopUpMenu : MonoBehaviour
 				iconSprite.Hide( false );
 			}
 		}
-		nextButton.Hide( false );
+		nextButton.Hide( !isNegative );
 		xButton.Hide( false );
-		backButton.Hide( !isNegative );
+		backButton.Hide( false );
 		nextButton.spriteText.Text = LanguageLibrary.GetText( "PopUpNext" );
 		backButton.spriteText.Text = LanguageLibrary.GetText( "PopUpBack" );
 		Hide( false );
