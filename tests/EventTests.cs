@@ -145,10 +145,10 @@ public class EventTests
 		Assert.NotNull( FloorManager.GetFloorTransform( floor ).Find( "CriminalEventAvatar" ) );
 		Assert.InRange( ( EventManager.Instance.StartTime - next ).TotalSeconds, -1, 1 );
 
-		// three intervals past the saved time: two lotteries
-		CrazyTowerDatabaseHelper.Instance.InsertNextEventTime( DateTime.Now.AddSeconds( -3 * GameParameter.Instance.EventLotterySecond - 100 ) );
+		// one interval and 100 s past the saved time: the lottery then and one more
+		CrazyTowerDatabaseHelper.Instance.InsertNextEventTime( DateTime.Now.AddSeconds( -GameParameter.Instance.EventLotterySecond - 100 ) );
 		Restart();
-		Assert.InRange( EventManager.EventCount, 2, 3 );
+		Assert.Equal( 3, EventManager.EventCount );
 		Assert.Equal( EventManager.EventCount, EventFloors() );
 	}
 }

@@ -211,6 +211,9 @@ public class FloorTests
 		// a refusal offers no Next to charge again
 		Assert.False( EZInput.Tap( GameObject.Find( "/UIController/PopUpMenu/Base/Button/NextButton" ) ) );
 		Assert.Equal( jewel - GameParameter.FloorDopingJewel, App.Jewel );
+		// the boost is saved with the residents
+		TestGame.Start();
+		Assert.Equal( (int)AvatarData.ETension.eHighMax, AvatarManager.GetAvatarData( key ).Tension );
 	}
 
 	[Fact]

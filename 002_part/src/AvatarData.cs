@@ -151,12 +151,14 @@ public class AvatarData : AvatarParts
 	{
 		Tension = ( int )ETension.eHighMax;
 		TensionTime = FloorManager.Now;
+		CrazyTowerDatabaseHelper.Instance.InsertAvatarInfo( this );
 	}
 
 	public void TensionDown()
 	{
 		Tension = Mathf.Max( ( int )ETension.eLow, Tension - 1 );
 		TensionTime = FloorManager.Now;
+		CrazyTowerDatabaseHelper.Instance.InsertAvatarInfo( this );
 	}
 
 	// "tension0" (low) to "tension3" (top); isSmall adds "_s"

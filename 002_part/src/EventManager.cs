@@ -94,8 +94,8 @@ public class EventManager : MonoBehaviour
                     if( (int)st.TotalSeconds < 0 )
                     {
                         // Integer division truncates toward zero. With a 60 s interval: 30 s late
-                        // gives 0+1=1 lottery, and 200 s late gives |-3+1|=2.
-                        int cnt = (int)( st.TotalSeconds ) / GameParameter.Instance.EventLotterySecond + 1;
+                        // gives |0-1|=1 lottery, and 200 s late gives |-3-1|=4.
+                        int cnt = (int)( st.TotalSeconds ) / GameParameter.Instance.EventLotterySecond - 1;
                         // The loop also stops as soon as MAX_EVENT events are running.
                         for (int i = 0; i < Mathf.Abs( cnt ) && eventCount < MAX_EVENT; i++)
                         {
@@ -184,7 +184,7 @@ public class EventManager : MonoBehaviour
             TimeSpan st = Instance.StartTime - DateTime.Now;
             if( (int)st.TotalSeconds < 0 )
             {
-                int cnt = (int)( st.TotalSeconds ) / GameParameter.Instance.EventLotterySecond + 1;
+                int cnt = (int)( st.TotalSeconds ) / GameParameter.Instance.EventLotterySecond - 1;
                 for( int i = 0; i < Mathf.Abs( cnt ) && eventCount < MAX_EVENT; i++ )
                 {
                     Instance.StartEvent();
