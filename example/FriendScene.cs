@@ -23,7 +23,7 @@ public static class FriendScene
 		menu.noneLabel = SceneKit.Label( friends, "UIListView/NoneLabel" );
 
 		GameObject list = SceneKit.Child( ui, "AddAvatarListPanel" );
-		list.AddComponent<UIAddAvatarListController>();
+		list.AddComponent<UIAddAvatarListController>().tapSE = SceneKit.Clip( "se_button" );
 		SceneKit.Add<UIScrollList>( list, "UIListView/FriendList" );
 		SceneKit.Label( list, "UIListView/NoFriendLabel" );
 		SceneKit.Button( list, "Base/TwitterButton", null, null, "Twitter" );

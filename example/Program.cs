@@ -52,7 +52,7 @@ public static class Program
 			case "show":
 				if( args[1] == "/" ) {
 					foreach( GameObject sceneRoot in Host.SceneRoots ) {
-						Console.WriteLine( sceneRoot.name );
+						Console.WriteLine( sceneRoot.name + ( Camera.main != null && sceneRoot == Camera.main.gameObject ? " y=" + sceneRoot.transform.position.y.ToString( "0.00", CultureInfo.InvariantCulture ) : string.Empty ) );
 					}
 					break;
 				}

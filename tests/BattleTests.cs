@@ -141,7 +141,7 @@ public class BattleTests
 		const string p = "UIController/BattleGetCrazyMenuPanel";
 		Assert.Equal( "You beat Rival Tower One!", Text( p + "/ResultLabel" ) );
 		Assert.Equal( RivalTowerLibrary.GetData( 1 ).GetCrazyMenuName( 1 ), Text( p + "/CmNameLabel" ) );
-		Assert.Equal( "cm_food02", Get<tk2dSprite>( p + "/CmIcon" ).CurrentSpriteName );
+		Assert.Equal( "Rainbow Parfait", Get<tk2dSprite>( p + "/CmIcon" ).CurrentSpriteName );
 		Assert.Equal( "Cafe", Text( p + "/ShopNameLabel" ) );
 		Assert.Equal( "food02", Get<tk2dSprite>( p + "/ShopSprite" ).CurrentSpriteName );
 		Assert.True( EZInput.Tap( Obj( p + "/Button" ) ) );
@@ -185,8 +185,8 @@ public class BattleTests
 			Assert.Equal( LanguageLibrary.GetText( "Lover001" ), Text( "UIController/LoverMenuPanel/LoverInformation" ) );
 			UIController.Instance.CloseMenu();
 
-			// food01 sells cm_food01 (tower 1's first, won): found and placed shows white; cm_food02
-			// (won, Cafe not built) half-clear; cm_enter01 neither: black
+			// food01 sells Hell Ramen (tower 1's first, won): found and placed shows white; Rainbow
+			// Parfait (won, Cafe not built) half-clear; All Night neither: black
 			FloorManager.Instance.BuildFloor( 1 );
 			Assert.True( EZInput.Tap( Obj( l + "/CmListButton" ) ) );
 			Host.Frame();
@@ -200,7 +200,7 @@ public class BattleTests
 			Assert.Equal( 0.5f, row0.Find( "CM1" ).GetComponent<tk2dSprite>().color.a );
 			Assert.Equal( Color.black, row0.Find( "CM2" ).GetComponent<tk2dSprite>().color );
 			Assert.Equal( "2/8", Text( c + "/TotalNumLabel" ) );
-			string item = ShopLibrary.GetCrazyMenu( "cm_food01" ).GetName();
+			string item = ShopLibrary.GetCrazyMenu( "Hell Ramen" ).GetName();
 			Assert.Equal( item, Text( c + "/ItemNameLabel" ) );
 			Assert.Equal( "Noodle Bar", Text( c + "/ShopNameLabel" ) );
 
@@ -218,6 +218,24 @@ public class BattleTests
 	}
 
 	[Fact]
+	public void LoverListAfterTheLoverPanelsBackShowsEachLoverOnce()
+	{
+		TestGame.NewDataPath();
+		foreach( string id in new[] { "Lover001", "Lover002" } ) {
+			AvatarEntity a = new AvatarEntity();
+			a.avatar_id = id; a.avatar_name_id = id;
+			a.avatar_type = AvatarData.TypeLover;
+			DatabaseFactory.GetInstance().StoreObject( a );
+		}
+		TestGame.Start();
+		const string l = "/UIController/LoverListMenuPanel/UIListView/LoverList";
+		TestGame.Tap( "/FloorManager/OwnerRoom", 0.1f );
+		TestGame.Tap( l + "/AvatarItem(Clone)", 0.1f );
+		TestGame.Tap( "/UIController/LoverMenuPanel/BackButton", 0.1f );
+		Assert.Equal( 2, GameObject.Find( l ).GetComponent<UIScrollList>().Count );
+	}
+
+	[Fact]
 	public void CrazyMenuListFromAShopSelectsThatFloorsItem()
 	{
 		Start( Score( 1, 0, 0 ) );
@@ -225,7 +243,7 @@ public class BattleTests
 		Menu( "CmListMenuPanel", 11 );
 		const string c = "UIController/CmListMenuPanel";
 		Transform row0 = Get<UIScrollList>( c + "/UIListView/CmList" ).transform.GetChild( 0 );
-		// a lost battle keeps the tower's name hidden; cm_food01 is on floor 11 but not won
+		// a lost battle keeps the tower's name hidden; Hell Ramen is on floor 11 but not won
 		Assert.Equal( "??????", row0.Find( "MissionName" ).GetComponent<SpriteText>().Text );
 		Assert.Equal( 0.5f, row0.Find( "CM0" ).GetComponent<tk2dSprite>().color.a );
 		Assert.Equal( "?????", Text( c + "/ItemNameLabel" ) );

@@ -37,14 +37,14 @@ public class StartTests
 		ShopData food = ShopLibrary.GetData( "food01" );
 		Assert.Equal( 1, food.IndustryType );
 		Assert.Equal( "none", ShopLibrary.GetData( "nothing" ).id );
-		Assert.Equal( "food01", ShopLibrary.GetCrazyMenu( "cm_food01" ).ShopId );
-		Assert.Equal( "food01", ShopLibrary.GetDataForCrazyMenuName( "cm_food01" ).id );
+		Assert.Equal( "food01", ShopLibrary.GetCrazyMenu( "Hell Ramen" ).ShopId );
+		Assert.Equal( "food01", ShopLibrary.GetDataForCrazyMenuName( "Hell Ramen" ).id );
 
 		RivalTowerData rival = RivalTowerLibrary.GetData( 2 );
 		Assert.Same( rival, RivalTowerLibrary.GetData( "rival tower two" ) );
 		Assert.Same( rival, RivalTowerLibrary.GetDataForTreasureName( "Lover002" ) );
 		int index = -1;
-		Assert.Same( rival, RivalTowerLibrary.GetDataForCrazyMenuName( "cm_service02", ref index ) );
+		Assert.Same( rival, RivalTowerLibrary.GetDataForCrazyMenuName( "Hand of God", ref index ) );
 		Assert.Equal( 1, index );
 		Assert.Equal( 8, RivalTowerLibrary.GetTotalCrazyMenuNum() );
 		Assert.Equal( 2, rival.hour );

@@ -84,6 +84,7 @@ public class UIAvatarItemMenu : MonoBehaviour
 			}
 		}
 		else {
+			( ( UISubController )parent ).Close();
 			UIController.Instance.AvatarId = avatarId;
 			UIController.Instance.CallMenu( "LoverMenuPanel", 0, true, false, true );
 		}
