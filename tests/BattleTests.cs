@@ -14,7 +14,7 @@ public class BattleTests
 		foreach( AttackEntity a in scores ) {
 			DatabaseFactory.GetInstance().StoreObject( a );
 		}
-		LibraryManager.UseJapanese = false;
+		System.Environment.SetEnvironmentVariable( "GAME_LANGUAGE", "English" );
 		TestGame.Start();
 		Host.Frame();
 	}
@@ -261,8 +261,9 @@ public class BattleTests
 		Start();
 		Assert.Equal( "arm1", Get<tk2dSprite>( "Arm/arm" ).CurrentSpriteName );
 		Assert.Equal( "tank1", Get<tk2dSprite>( "Arm/tank" ).CurrentSpriteName );
-		ApplicationDataManager.AppData.Entity.energy_level_speed = 3;
-		ApplicationDataManager.AppData.Entity.energy_level_maximum = 2;
+		MiscellEntity record = CrazyTowerDatabaseHelper.Instance.SelectMiscell();
+		record.energy_level_speed = 3;
+		record.energy_level_maximum = 2;
 		Host.Frame();
 		Assert.Equal( "hand3", Get<tk2dSprite>( "Arm/hand" ).CurrentSpriteName );
 		Assert.Equal( "tank2", Get<tk2dSprite>( "Arm/tank" ).CurrentSpriteName );

@@ -127,13 +127,13 @@ public class SocialTests
 		TwitterAndroid.showLoginDialog();
 		OpenAdd();
 		Tap( "/UIController/AddAvatarPanel/TwitterButton" );
-		ApplicationDataManager.AppData.Entity.jewel = 1;
+		CrazyTowerDatabaseHelper.Instance.SelectMiscell().jewel = 1;
 		Tap( List + "UIListView/FriendList/FriendTower(Clone)" );
 		Assert.Equal( LanguageLibrary.GetText( PopUpLibrary.GetData( "InsufficientJewel" ).Text ), UIController.Instance.popUpMenu.messageLabel.Text );
 		Assert.Null( AvatarManager.GetAvatarData( "tw0" ) );
 
 		// the friend moved in meanwhile
-		ApplicationDataManager.AppData.Entity.jewel = 10;
+		CrazyTowerDatabaseHelper.Instance.SelectMiscell().jewel = 10;
 		Tap( "/UIController/PopUpMenu/Base/Button/BackButton" );
 		Assert.True( AvatarManager.Instance.AddAvatar( floor, true, false, "tw0" ) );
 		Tap( List + "UIListView/FriendList/FriendTower(Clone)" );

@@ -52,11 +52,10 @@ public class StartTests
 		Assert.Equal( 1.5f, rival.GetSuccessRate( 30, 50 ), 3 );
 		int use = rival.GetUseCrazy();
 		Assert.InRange( use, 24, 36 );
-		LibraryManager.UseJapanese = true;
+		System.Environment.SetEnvironmentVariable( "GAME_LANGUAGE", "Japanese" );
 		Assert.Equal( "ライバルタワー弐", rival.GetName() );
-		LibraryManager.UseJapanese = false;
+		System.Environment.SetEnvironmentVariable( "GAME_LANGUAGE", "English" );
 		Assert.Equal( "Rival Tower Two", rival.GetName() );
-		LibraryManager.UseJapanese = null;
 
 		Assert.Equal( "Lover One", VIPLibrary.GetData( "Lover001" ).AvatarNameE );
 		Assert.Null( VIPLibrary.GetData( "Nobody" ) );

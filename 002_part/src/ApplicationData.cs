@@ -13,9 +13,6 @@ public class ApplicationData
 		this.entity = entity;
 	}
 
-	// the saved record behind this data
-	public MiscellEntity Entity { get { return entity; } }
-
 	public int Coin { get { return (int)entity.coin; } }
 	public int Jewel { get { return entity.jewel; } }
 	public int ElvLevel { get { return entity.elv_level; } }

@@ -173,9 +173,6 @@ public class CrazyTowerDatabaseHelper
 	public string SelectGUID()
 	{
 		MiscellEntity entity = SelectMiscell();
-		if( entity == null ) {
-			entity = ApplicationDataManager.AppData.Entity;
-		}
 		if( string.IsNullOrEmpty( entity.user_uid ) ) {
 			entity.user_uid = Guid.NewGuid().ToString( "N" );
 			UpdateMiscell( entity );

@@ -8,9 +8,6 @@ public class LibraryManager : MonoBehaviour
 	static LibraryManager instance;
 	static bool isLoaded;
 
-	// null: the device language decides; true: Japanese; false: English
-	public static bool? UseJapanese = null;
-
 	public static LibraryManager self {
 		get {
 			if( instance == null ) {
@@ -25,7 +22,7 @@ public class LibraryManager : MonoBehaviour
 	}
 
 	public static bool IsJapanese {
-		get { return UseJapanese ?? ( Application.systemLanguage == SystemLanguage.Japanese ); }
+		get { return Application.systemLanguage == SystemLanguage.Japanese; }
 	}
 
 	void Awake()
