@@ -8,10 +8,6 @@ public static class EntranceScene
 	{
 		Host.RegisterResource( "Slot", SlotPrefab() );
 		Host.RegisterResource( "AvatarRes/Cat", CatPrefab() );
-		GameObject entrance = Resources.Load( "FloorRes/Entrance" ) as GameObject;
-		if( entrance != null ) {
-			entrance.GetComponent<EntranceController>().nekoSe = SceneKit.Clip( "se_cat" );
-		}
 
 		// the elevator runs up the shaft at the entrance's right; floor 0 is at y 0
 		GameObject elvObject = new GameObject( "ElevatorController" );

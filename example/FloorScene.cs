@@ -1,6 +1,6 @@
 using UnityEngine;
 
-// The tower's floors: the floor prefabs (FloorRes/Floor, FloorRes/Entrance, FloorRes/OwnerRoom),
+// The tower's floors: the floor prefabs (Floor, Entrance, OwnerRoom),
 // the /FloorManager that builds the floors from them (Floor0 the entrance, Floor1.., NewFloor the
 // lot for a new floor, OwnerRoom), and the build, shop, flat and rank-up menu panels.
 public static class FloorScene
@@ -12,7 +12,6 @@ public static class FloorScene
 		GameObject floor = FloorPrefab( "Floor" );
 		floor.AddComponent<FloorController>();
 		Join( floor );
-		Host.RegisterResource( "FloorRes/Floor", floor );
 
 		GameObject entrance = FloorPrefab( "Entrance" );
 		EntranceController ec = entrance.AddComponent<EntranceController>();
@@ -28,12 +27,10 @@ public static class FloorScene
 		ec.frontL = SceneKit.Sprite( entrance, "FrontL" );
 		ec.frontR = SceneKit.Sprite( entrance, "FrontR" );
 		ec.nekoSe = SceneKit.Clip( "se_cat" );
-		Host.RegisterResource( "FloorRes/Entrance", entrance );
 
 		GameObject owner = FloorPrefab( "OwnerRoom" );
 		owner.AddComponent<OwnerRoomController>();
 		Join( owner );
-		Host.RegisterResource( "FloorRes/OwnerRoom", owner );
 
 		GameObject manager = new GameObject( "FloorManager" );
 		FloorManager fm = manager.AddComponent<FloorManager>();

@@ -76,7 +76,7 @@ public class ResidentTests
 
 		FloorManager.SetClerk( shop, 0, key );
 		Menu( "ApartmentMenuPanel", flat );
-		UIController.CallHidden( GameObject.Find( UI + "ApartmentMenuPanel" ).GetComponent<UIApartmentMenuController>(), "DeleteButton" );
+		GameObject.Find( UI + "ApartmentMenuPanel" ).SendMessage( "DeleteButton" );
 		Assert.False( PopUp.IsHidden );
 		Assert.Equal( 1, PopUp.No );
 		Assert.True( FloorManager.GetFloorData( flat ).IsResidential() );

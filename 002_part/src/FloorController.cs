@@ -19,10 +19,6 @@ public class FloorController : MonoBehaviour
 
 	private bool isSetEvent = false;
 
-	public FloorController()
-	{
-	}
-
 	protected ApplicationData myAppData
 	{
 		get { return ApplicationDataManager.AppData; }

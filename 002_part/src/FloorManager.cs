@@ -66,9 +66,6 @@ public class FloorManager : MonoBehaviour
 	{
 		self = this;
 		baseTime = DateTime.Now.AddSeconds( -Time.time );
-		if( floorPrefab == null ) floorPrefab = Resources.Load( "FloorRes/Floor" ) as GameObject;
-		if( entrancePrefab == null ) entrancePrefab = Resources.Load( "FloorRes/Entrance" ) as GameObject;
-		if( ownerRoomPrefab == null ) ownerRoomPrefab = Resources.Load( "FloorRes/OwnerRoom" ) as GameObject;
 		Restore();
 	}
 
@@ -394,9 +391,7 @@ public class FloorManager : MonoBehaviour
 	{
 		ShopData sd = ShopLibrary.GetData( cfd.FloorId );
 		int coin = sd.GetSellPrice( index, cfd.Level ) * sold;
-		if( ApplicationDataManager.AppData != null ) {
-			ApplicationDataManager.AppData.AddCoin( coin, true, true );
-		}
+		ApplicationDataManager.AppData.AddCoin( coin, true, true );
 		Debug.Log( string.Format( "Sold {0} x{1}: +{2} coins", sd.GetItemName( index ), sold, coin ) );
 		cfd.AddSold( sold, sd.threshold );
 		if( cfd.Sales[ index ] <= 0 ) {
@@ -503,9 +498,7 @@ public class FloorManager : MonoBehaviour
 		SaveFloor( data );
 		CreateFloorObject( data );
 		PlaceOwnerRoom();
-		if( ApplicationDataManager.AppData != null ) {
-			ApplicationDataManager.AppData.AddJewel( GenerateFloorLibrary.GetBonusJewel( FloorCount ), UsageFloorBonus, true );
-		}
+		ApplicationDataManager.AppData.AddJewel( GenerateFloorLibrary.GetBonusJewel( FloorCount ), UsageFloorBonus, true );
 		BriterenSoundManager.playSe( seBuild, 1.0f, 1.0f );
 		UpdateRank();
 		return true;

@@ -52,7 +52,8 @@ public class UIController : MonoBehaviour
 		ShowCloseButton( false );
 	}
 
-	// runs a method of any visibility by name on target or its base classes
+	// runs a method of any visibility by name on target or its base classes, also on an inactive
+	// object (a pop-up's listener on a closed panel), which SendMessage does not reach
 	public static void CallHidden(object target, string method)
 	{
 		for( System.Type type = target.GetType(); type != null; type = type.BaseType ) {
@@ -122,10 +123,10 @@ public class UIController : MonoBehaviour
 			if( popupField.GetValue( ctrl ) == null ) {
 				popupField.SetValue( ctrl, popUpMenu );
 			}
-			CallHidden( ctrl, "SetupLabels" );
+			ctrl.SendMessage( "SetupLabels" );
 			ctrl.Init();
 			ctrl.Enable();
-			CallHidden( ctrl, "CheckTutorial" );
+			ctrl.SendMessage( "CheckTutorial" );
 		}
 	}
 

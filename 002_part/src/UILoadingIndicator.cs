@@ -16,9 +16,6 @@ public class UILoadingIndicator : MonoBehaviour
 			if( instance == null ) {
 				instance = (UILoadingIndicator)FindObjectOfType( typeof( UILoadingIndicator ) );
 			}
-			if( instance == null ) {
-				instance = new GameObject( "UILoadingIndicator" ).AddComponent<UILoadingIndicator>();
-			}
 			return instance;
 		}
 	}

@@ -98,7 +98,6 @@ public class UIStateToggleBtn : AutoSpriteControlBase
 	public int stateCount = 2;
 	[SerializeField] int curState;
 
-	public int StateNum { get { return curState; } }
 	public void SetToggleState(int s) { curState = s; }
 	protected override void OnTap() { curState = (curState + 1) % stateCount; }
 }

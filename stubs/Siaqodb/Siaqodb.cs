@@ -92,13 +92,6 @@ namespace Sqo
 			lock (gate) Write(t, GetOid(obj), null, null);
 		}
 
-		public void DropType<T>() { DropType(typeof(T)); }
-
-		public void DropType(Type t)
-		{
-			lock (gate) { if (File.Exists(FilePath(t))) File.Delete(FilePath(t)); }
-		}
-
 		public void Close() { }
 
 		internal static void Run(Transaction transaction, Action write)

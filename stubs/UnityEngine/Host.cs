@@ -402,7 +402,6 @@ namespace UnityEngine
 			map[src.transform] = dst.transform;
 			dst.transform.localPosition = src.transform.localPosition;
 			dst.transform.localScale = src.transform.localScale;
-			dst.transform.localRotation = src.transform.localRotation;
 			dst.transform.SetParentRaw(parent);
 			foreach( Component c in src.components ) {
 				if( c.destroyed || c is Transform ) continue;

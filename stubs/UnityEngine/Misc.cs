@@ -1,8 +1,6 @@
-// Stand-in for the Unity engine: Time, Debug, Resources, Application, PlayerPrefs, Input and the
-// Android bridge classes (no Android here: they answer defaults).
+// Stand-in for the Unity engine: Time, Debug, Resources, Application, PlayerPrefs and Input.
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -11,12 +9,9 @@ namespace UnityEngine
 {
 	public static class Time
 	{
-		static readonly Stopwatch clock = Stopwatch.StartNew();
-
 		public static float deltaTime { get { return Host.FrameTime; } }
 		public static float time { get { return (float)Engine.time; } }
 		public static int frameCount { get { return Engine.frameCount; } }
-		public static float realtimeSinceStartup { get { return (float)clock.Elapsed.TotalSeconds; } }
 	}
 
 	public static class Debug
@@ -176,20 +171,5 @@ namespace UnityEngine
 
 		public static int touchCount { get { return touches.Length; } }
 		public static Touch GetTouch(int index) { return touches[index]; }
-	}
-
-	public class AndroidJavaObject : IDisposable
-	{
-		public AndroidJavaObject(string className, params object[] args) { }
-		public T GetStatic<T>(string fieldName) { return default(T); }
-		public T Get<T>(string fieldName) { return default(T); }
-		public T Call<T>(string methodName, params object[] args) { return default(T); }
-		public void Call(string methodName, params object[] args) { }
-		public void Dispose() { }
-	}
-
-	public class AndroidJavaClass : AndroidJavaObject
-	{
-		public AndroidJavaClass(string className) : base(className) { }
 	}
 }

@@ -20,11 +20,6 @@ namespace UnityEngine
 			fields.Add(new KeyValuePair<string, string>(fieldName, value));
 		}
 
-		public void AddField(string fieldName, int i)
-		{
-			AddField(fieldName, i.ToString());
-		}
-
 		public void AddBinaryData(string fieldName, byte[] contents, string fileName = null, string mimeType = null)
 		{
 			files.Add(Tuple.Create(fieldName, contents, fileName ?? fieldName + ".dat", mimeType ?? "application/octet-stream"));
@@ -92,7 +87,6 @@ namespace UnityEngine
 			if( !doneValue ) task.Wait();
 		}
 
-		public string url { get { return urlValue; } }
 		public bool isDone { get { return doneValue; } }
 		public string error { get { return doneValue ? errorValue : null; } }
 		public byte[] bytes { get { return doneValue ? bytesValue : new byte[0]; } }

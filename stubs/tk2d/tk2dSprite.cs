@@ -17,7 +17,6 @@ public class tk2dSprite : MonoBehaviour
 	static readonly List<string> names = new List<string> { null };
 
 	public Color color = Color.white;
-	public tk2dSpriteCollectionData collection;
 	public float meshWidth = 1f;
 	public float meshHeight = 1f;
 	[SerializeField] int _spriteId;
@@ -30,8 +29,6 @@ public class tk2dSprite : MonoBehaviour
 	{
 		get { lock (ids) { return _spriteId >= 0 && _spriteId < names.Count ? names[_spriteId] : null; } }
 	}
-
-	public string Collection { get { return collection != null ? collection.name : null; } }
 
 	public int GetSpriteIdByName(string name)
 	{
@@ -50,7 +47,6 @@ public class tk2dSprite : MonoBehaviour
 
 	public void SwitchCollectionAndSprite(tk2dSpriteCollectionData newCollection, int newSpriteId)
 	{
-		collection = newCollection;
 		_spriteId = newSpriteId;
 	}
 
