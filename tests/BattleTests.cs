@@ -4,7 +4,7 @@ using Xunit;
 using GameTables;
 using CrazyTowerDatabase;
 
-// Rival battles, treasures, lovers and the crazy menu list (issue 9), run on the tower as the host builds it.
+// Rival battles, treasures, lovers and the crazy menu list, run on the tower as the host builds it.
 public class BattleTests
 {
 	// a fresh save (with the given battle scores) and the tower

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 6: the entrance slot, visitors and the elevator, the entrance upgrades, the camera drag.
+// The entrance slot, visitors and the elevator, the entrance upgrades, the camera drag.
 public class EntranceTests
 {
 	static ApplicationData App { get { return ApplicationDataManager.AppData; } }

@@ -4,7 +4,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// Issue 7: floor events: the timed lottery, completing an event, restoring events.
+// Floor events: the timed lottery, completing an event, restoring events.
 public class EventTests
 {
 	static ApplicationData App { get { return ApplicationDataManager.AppData; } }

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 4: building, rebuilding, the shop menu, deleting and moving floors, floors after a restart.
+// Building, rebuilding, the shop menu, deleting and moving floors, floors after a restart.
 public class FloorTests
 {
 	const int Flat = 11, Shop = 12;

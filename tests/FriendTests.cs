@@ -7,7 +7,7 @@ using ICSharpCode.SharpZipLib.Zip;
 using UnityEngine;
 using Xunit;
 
-// Issue 10: save files and friends' towers over the server stand-in, run in-process.
+// Save files and friends' towers over the server stand-in, run in-process.
 public class FriendTests : IDisposable
 {
 	readonly GameServer server = new GameServer();

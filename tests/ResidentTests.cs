@@ -45,7 +45,7 @@ public class ResidentTests
 		return GameObject.Find( UI + list ).transform.GetChild( index );
 	}
 
-	// issue 5 job 1: flat menu lists residents, adds an NPC for jewels, refuses deleting with workers
+	// the flat menu lists residents, adds an NPC for jewels, refuses deleting with workers
 	[Fact]
 	public void FlatMenuAddsResidentsAndKeepsEmployedOnes()
 	{
@@ -82,7 +82,7 @@ public class ResidentTests
 		Assert.True( FloorManager.GetFloorData( flat ).IsResidential() );
 	}
 
-	// issue 5 job 2: clerk menu sorts by the shop's skill, jobless first; a tap hires
+	// the clerk menu sorts by the shop's skill, jobless first; a tap hires
 	[Fact]
 	public void ClerkMenuSortsAndHires()
 	{
@@ -123,7 +123,7 @@ public class ResidentTests
 		Assert.Equal( keys[2], GameObject.Find( UI + "StoreMenuPanel/Item0/Avatar" ).GetComponent<UIAvatar>().avatar.Key );
 	}
 
-	// issue 5 job 3: the AvatarManager calls
+	// the AvatarManager's calls on avatars, rent and tension
 	[Fact]
 	public void AvatarManagerCallsActOnResidents()
 	{
@@ -161,7 +161,7 @@ public class ResidentTests
 		Assert.Equal( 1, AvatarManager.AvatarCount );
 	}
 
-	// issue 5 job 4: residents, flats and jobs after a restart
+	// residents, flats and jobs after a restart
 	[Fact]
 	public void ResidentsAreRestored()
 	{
@@ -245,7 +245,7 @@ public class ResidentTests
 		return Item( "DressupPartsPanel/PartsList", index ).Find( "JewelNum" ).GetComponent<SpriteText>().Text;
 	}
 
-	// issue 8 job 1: the parts list of a type: listed prices, owned parts without price
+	// the parts list of a type: listed prices, owned parts without price
 	[Fact]
 	public void PartsPanelListsPricedAndOwnedParts()
 	{
@@ -255,7 +255,7 @@ public class ResidentTests
 		Assert.Equal( "w004", Item( "DressupPartsPanel/PartsList", 3 ).Find( "Avatar/WeaponL" ).GetComponent<tk2dSprite>().CurrentSpriteName );
 	}
 
-	// issue 8 job 2: fitting an owned part, buying a priced one (the bought part is fitted)
+	// fitting an owned part, buying a priced one (the bought part is fitted)
 	[Fact]
 	public void PartsAreFittedAndBought()
 	{
@@ -285,7 +285,7 @@ public class ResidentTests
 		Assert.Equal( "h004", head.CurrentSpriteName );
 	}
 
-	// issue 8 job 3: decide closes the panel; the resident wears the part, also after a restart
+	// decide closes the panel; the resident wears the part, also after a restart
 	[Fact]
 	public void DecidedPartIsWornAndSaved()
 	{

@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 11: Twitter and Facebook friends as residents, through the sign-in stand-in.
+// Twitter and Facebook friends as residents, through the sign-in stand-in.
 public class SocialTests
 {
 	readonly int floor;

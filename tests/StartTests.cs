@@ -4,7 +4,7 @@ using Xunit;
 
 public class StartTests
 {
-	// job 1: a new game is created and saved; a second start restores it
+	// a new game is created and saved; a second start restores it
 	[Fact]
 	public void NewGameIsSavedAndRestored()
 	{
@@ -27,7 +27,7 @@ public class StartTests
 		Assert.Equal( GameParameter.StartJewel + 5, restored.Jewel );
 	}
 
-	// job 2: the libraries' lookups on the shipped tables
+	// the libraries' lookups on the shipped tables
 	[Fact]
 	public void LibrariesLookUpTheTables()
 	{
@@ -70,7 +70,7 @@ public class StartTests
 		Assert.Equal( "keep", title );
 	}
 
-	// job 3: spending jewels through the elevator upgrade menu
+	// spending jewels through the elevator upgrade menu
 	[Fact]
 	public void JewelsAreCheckedSpentAndSaved()
 	{
@@ -102,7 +102,7 @@ public class StartTests
 		Host.Frame();
 	}
 
-	// job 4: a tutorial started, ended and finished is remembered after a restart
+	// a tutorial started, ended and finished is remembered after a restart
 	[Fact]
 	public void FinishedTutorialIsRemembered()
 	{

@@ -7,7 +7,7 @@ using GameTables;
 using CrazyTowerDatabase;
 
 /// <summary>
-/// Reads and writes the player's saved records. Each area adds its own members here.
+/// Reads and writes the player's saved records.
 /// </summary>
 public class CrazyTowerDatabaseHelper
 {
@@ -58,7 +58,7 @@ public class CrazyTowerDatabaseHelper
 		DatabaseFactory.GetInstance().StoreObject(entity);
 	}
 
-	// entrance and events (G4)
+	// entrance and events
 
 	// play statistics; a new record when none is saved
 	public AnalyticEntity SelectAnalytic()
@@ -140,7 +140,7 @@ public class CrazyTowerDatabaseHelper
 		return time == default(DateTime) ? DateTime.Now : time;
 	}
 
-	// floors (G2): saved floors in sequence order
+	// floors: saved floors in sequence order
 	public List<FloorEntity> SelectFloors()
 	{
 		return DatabaseFactory.GetInstance().Cast<FloorEntity>().OrderBy( e => e.floor_seq ).ToList();

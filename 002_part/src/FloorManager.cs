@@ -590,8 +590,9 @@ public class FloorManager : MonoBehaviour
 
 	/// <summary>
 	/// Swaps the floor being moved with the tapped floor for MoveFloorJewel jewels; residents and
-	/// clerks move with their floor. A tap on the same floor, the entrance or the owner's room
-	/// cancels.
+	/// clerks move with their floor. A tap on the same floor or on the lot for a new floor cancels;
+	/// the entrance and the owner's room take their taps themselves, so the move waits for the next
+	/// floor.
 	/// </summary>
 	public void MoveFloor( int targetFloor )
 	{
