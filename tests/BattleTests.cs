@@ -4,7 +4,7 @@ using Xunit;
 using GameTables;
 using CrazyTowerDatabase;
 
-// Rival battles, treasures, lovers and the crazy menu list (issue 9), run on the tower as the host builds it.
+// Rival battles, treasures, lovers and the crazy menu list, run on the tower as the host builds it.
 public class BattleTests
 {
 	// a fresh save (with the given battle scores) and the tower
@@ -14,7 +14,7 @@ public class BattleTests
 		foreach( AttackEntity a in scores ) {
 			DatabaseFactory.GetInstance().StoreObject( a );
 		}
-		LibraryManager.UseJapanese = false;
+		System.Environment.SetEnvironmentVariable( "GAME_LANGUAGE", "English" );
 		TestGame.Start();
 		Host.Frame();
 	}
@@ -279,8 +279,9 @@ public class BattleTests
 		Start();
 		Assert.Equal( "arm1", Get<tk2dSprite>( "Arm/arm" ).CurrentSpriteName );
 		Assert.Equal( "tank1", Get<tk2dSprite>( "Arm/tank" ).CurrentSpriteName );
-		ApplicationDataManager.AppData.Entity.energy_level_speed = 3;
-		ApplicationDataManager.AppData.Entity.energy_level_maximum = 2;
+		MiscellEntity record = CrazyTowerDatabaseHelper.Instance.SelectMiscell();
+		record.energy_level_speed = 3;
+		record.energy_level_maximum = 2;
 		Host.Frame();
 		Assert.Equal( "hand3", Get<tk2dSprite>( "Arm/hand" ).CurrentSpriteName );
 		Assert.Equal( "tank2", Get<tk2dSprite>( "Arm/tank" ).CurrentSpriteName );
