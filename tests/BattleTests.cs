@@ -223,7 +223,8 @@ public class BattleTests
 		TestGame.NewDataPath();
 		foreach( string id in new[] { "Lover001", "Lover002" } ) {
 			AvatarEntity a = new AvatarEntity();
-			a.avatar_id = id; a.avatar_name_id = id;
+			a.avatar_id = id;
+			a.avatar_name_id = id;
 			a.avatar_type = AvatarData.TypeLover;
 			DatabaseFactory.GetInstance().StoreObject( a );
 		}
