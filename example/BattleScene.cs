@@ -16,6 +16,7 @@ public static class BattleScene
 	{
 		GameObject bullets = Host.NewPrefab( "bullets" );
 		bullets.AddComponent<ParticleSystem>();
+		bullets.AddComponent<ParticleEmitter>();
 		Host.RegisterResource( "Particles/bullets", bullets );
 		foreach( int n in enemies ) {
 			GameObject enemy = Host.NewPrefab( string.Format( "Enemy{0:D3}", n ) );

@@ -199,6 +199,9 @@ public class FloorTests
 		OpenShop( "DopingButton" );
 		Assert.Equal( "There is no staff to boost.", PopUp.messageLabel.Text );
 		Tap( "/UIController/PopUpMenu/Base/Button/BackButton" );
+		// the crazy menu's slot, with no clerk of its own, given a mood sprite too
+		GameObject crazy = GameObject.Find( "/UIController/StoreMenuPanel/Item3" );
+		crazy.GetComponent<UIStoreItemMenu>().tension = SceneKit.Sprite( crazy, "Tension" );
 		string key = Hire();
 		int jewel = App.Jewel;
 		OpenShop( "DopingButton" );

@@ -159,6 +159,12 @@ public class FriendTests : IDisposable
 		Assert.Empty( Directory.GetFiles( Path.Combine( data, "Database" ), "*.clone" ) );
 		Assert.Same( root, GameObject.Find( "/CrazyTower" ) );
 
+		// an automatic retry goes on to the generation before
+		ApplicationDataManager.AppData.AddCoin( 700, false, true );
+		SaveFileManager.Instance.RetryGameInstance( 0, true );
+		Host.Run( 0.2f );
+		Assert.Equal( coin, ApplicationDataManager.AppData.Coin );
+
 		DateTime[] info = SaveFileManager.Instance.GetSavedFileInfo();
 		Assert.NotEqual( DateTime.MinValue, info[1] );
 		Assert.Equal( DateTime.MinValue, info[2] );
@@ -232,6 +238,8 @@ public class FriendTests : IDisposable
 		Tap( "/DisplayFriendTower/Base/BackButton" );
 		Assert.Equal( 4, Application.loadedLevel );
 		Assert.Empty( Directory.GetFiles( Path.Combine( data, "DatabaseTemp" ) ) );
+		// also with no scroll view camera
+		UIController.Instance.scrollViewCamera = null;
 		OpenFriends();
 		Assert.Equal( LanguageLibrary.GetText( "LuckyTimeMsg" ), UIController.Instance.marqueeLabel.Text );
 		UIController.Instance.SetMarquee( string.Empty );

@@ -60,17 +60,21 @@ public class ResidentTests
 		Assert.True( GameObject.Find( UI + "AddAvatarPanel" ).active );
 		Tap( UI + "AddAvatarPanel/NPCButton" );
 		Assert.Equal( 1, AvatarManager.AvatarCount );
-		Assert.Equal( jewel - 3, app.Jewel );
+		// the tutorial's first press is free, the next costs 3
+		Assert.Equal( jewel, app.Jewel );
 		string key = AvatarManager.AvatarDataList.Keys.First();
 		Assert.NotNull( GameObject.Find( "/FloorManager/Floor1/" + key ) );
 		Menu( "ApartmentMenuPanel", flat );
 		Assert.Equal( AvatarManager.GetAvatarData( key ).AvatarName, GameObject.Find( UI + "ApartmentMenuPanel/Item0/Name" ).GetComponent<SpriteText>().Text );
+		Menu( "AddAvatarPanel", flat );
+		Tap( UI + "AddAvatarPanel/NPCButton" );
+		Assert.Equal( jewel - 3, app.Jewel );
 
 		app.AddJewel( -app.Jewel, 0, true );
 		Menu( "AddAvatarPanel", flat );
 		Tap( UI + "AddAvatarPanel/NPCButton" );
 		Assert.False( PopUp.IsHidden );
-		Assert.Equal( 1, AvatarManager.AvatarCount );
+		Assert.Equal( 2, AvatarManager.AvatarCount );
 		UIController.Instance.EndMenu();
 		PopUp.Hide( true );
 

@@ -70,6 +70,31 @@ public class StartTests
 		Assert.Equal( "keep", title );
 	}
 
+	// a second load of the feed and VIP tables replaces their entries; a VIP wears each
+	// decoration where its column puts it
+	[Fact]
+	public void LibrariesLoadAgainAndVipDecorationsKeepTheirPlaces()
+	{
+		TestGame.NewDataPath();
+		TestGame.Start();
+		System.Collections.Hashtable row = BriterenDataTableManager.Instance.GetTableFromID( "VIPDataTable", "Doctor" );
+		row["mDecoH"] = "a001";
+		row["mDecoB"] = "a002";
+		try {
+			GameObject libraries = new GameObject( "Libraries" );
+			libraries.AddComponent<SNSFeedLibrary>().Load();
+			libraries.AddComponent<VIPLibrary>().Load();
+			AvatarController vip = AvatarManager.CreateVIP( "Doctor", true ).GetComponent<AvatarController>();
+			Assert.Equal( "a001", vip.decoH.CurrentSpriteName );
+			Assert.Equal( "a002", vip.decoB.CurrentSpriteName );
+		}
+		finally {
+			row["mDecoH"] = string.Empty;
+			row["mDecoB"] = string.Empty;
+			new GameObject( "Libraries" ).AddComponent<VIPLibrary>().Load();
+		}
+	}
+
 	// spending jewels through the elevator upgrade menu
 	[Fact]
 	public void JewelsAreCheckedSpentAndSaved()

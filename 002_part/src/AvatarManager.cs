@@ -350,7 +350,9 @@ public class AvatarManager : MonoBehaviour
 		// Range(1, 100) gives 1 to 99. That makes 19 values for gender 1, 40 for gender 2 and 40
 		// for gender 3.
 		int rate = UnityEngine.Random.Range(1, 100);
-		if (rate < 20) {
+		if (gender != 0) {
+			// A gender asked for by the caller is kept.
+		} else if (rate < 20) {
 			gender = 1;
 		} else if (rate < 60) {
 			gender = 2;

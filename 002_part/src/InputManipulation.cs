@@ -548,7 +548,7 @@ public class InputManipulation : MonoBehaviour, InfMobileInputInterface
         // Arrows 2048 -9.3
         // nexusPlayer 720 -0.5 -1
         // これ用に1平方インチ当たりのピクセル数指数から垂直方向のUnity座標を指数化算出
-        double fixUnityScreenHeight = this.AndroidDisplay.AndroidHeightResolution * -0.02291667 + 40.3333;
+        double fixUnityScreenHeight = this.AndroidDisplay.AndroidDensityDPI * -0.02291667 + 40.3333;
 
         this.cameraSensitivity = fixUnityScreenHeight / 1000;
 #endif

@@ -29,9 +29,8 @@ public class SNSFeedLibrary : MonoBehaviour
 			data.msgJ	= table["mTextJ"].ToString();
 			data.msgE	= table["mTextE"].ToString();
 			data.jewel = int.Parse(table["mJewel"].ToString());
-			// dataList is static, so a second Load on any instance throws on the first key already
-			// present.
-			dataList.Add(key, data);
+			// dataList is static, so a second Load on any instance replaces the entries it holds.
+			dataList[key] = data;
 			loadNume++;
 		}
 	}

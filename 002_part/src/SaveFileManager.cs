@@ -858,7 +858,8 @@ public class SaveFileManager : MonoBehaviour
     public void RetryGameInstance(int targetZipFile, bool isAutoRetry = false)
     {
         // CurrentRecoveryDataSeq is static, so the auto retry count survives scene loads and new
-        // instances. After three, further auto retries do nothing.
+        // instances. Each auto retry extracts the next older generation (1, then 2); the third
+        // finds none after the drop, and further auto retries do nothing.
         if (isAutoRetry)
         {
             // 自動リトライ動作時
@@ -868,7 +869,7 @@ public class SaveFileManager : MonoBehaviour
 
 
                 CrazyTowerDatabaseHelper.Instance.DropAllTables();
-                this.ExtractZip(0);
+                this.ExtractZip(CurrentRecoveryDataSeq);
             }
             else
             {

@@ -91,9 +91,10 @@ public class UIAddAvatarMenuController : UISubController {
 			TutorialManager.Finish("t_ResidentcallC");
 		}
 		
-		int price = this.NPCButton.Price;
+		int price = skipCost ? 0 : this.NPCButton.Price;
 		ApplicationData data = ApplicationDataManager.AppData;
-		// Jewels are checked before the avatar is created and subtracted after it.
+		// Jewels are checked before the avatar is created and subtracted after it. The tutorial
+		// press costs none.
 		if (data.IsSubJewel(price)) {
 			AvatarManager.Instance.AddAvatar(this.curFloor, false, skipCost, string.Empty);
 			data.AddJewel(-price, BriterenValues.UsageCode.Add_Avatar, true);

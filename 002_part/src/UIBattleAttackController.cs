@@ -25,14 +25,14 @@ public class UIBattleAttackController : UISubController
 	private int count;
 
 	/// <summary>
-	/// Runs only after Init and StartBattle. It starts each burst whose slot has no emitter, waits
-	/// for the burst to finish, and then counts one attack as landed.
+	/// Runs only after Init and StartBattle. It starts the burst of each slot whose bullet was
+	/// thrown, waits for the burst to finish, and then counts one attack as landed.
 	/// </summary>
 	private void Update()
 	{
 		if ( isInit && isAttackStart) {
 			for ( int i = 0; i < count; ++i) {
-				if ( null == bulletEffect[ i] && null != bullet2Effect[ i]) {
+				if ( null != bulletEffect[ i] && null != bullet2Effect[ i]) {
 					// 0 means not played, 1 means playing and 2 means done. Each slot reaches 2
 					// once, so attackCount drops at most once per slot.
 					if ( 1 == statePlayBullet2[ i]) {

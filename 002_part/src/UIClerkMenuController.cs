@@ -174,7 +174,9 @@ public class UIClerkMenuController : UISubController
 			}
 		}
 
-		viewCamera.enabled = true;
+		if (viewCamera != null) {
+			viewCamera.enabled = true;
+		}
 		isInit = true;
 	} // Init
 

@@ -66,7 +66,10 @@ public class UIFriendTowerMenuController : UISubController
 			requestButton.Text = LanguageLibrary.GetText("FriendRequest");
 		}
 		noneLabel.Hide(true);
-        viewCamera.enabled = true;
+        if (viewCamera != null)
+        {
+            viewCamera.enabled = true;
+        }
         // Lucky time is shown only when returning from a friend's tower. The flag is cleared so it
         // shows once.
         if (DisplayFriendTower.IsFromFriendTower)
@@ -119,7 +122,6 @@ public class UIFriendTowerMenuController : UISubController
         {
             if (reader.Value == null && reader.Token.ToString().Equals("ObjectStart"))
             {
-                reader.Read();
                 ftData = new FriendTowerData();
             }
             else if (reader.Value == null && reader.Token.ToString().Equals("ObjectEnd"))
@@ -374,7 +376,7 @@ public class UIFriendTowerMenuController : UISubController
     {
 
 
-		if (String.IsNullOrEmpty(targetRemovalId) && String.IsNullOrEmpty(CrazyTowerDatabaseHelper.UserGUID))
+		if (String.IsNullOrEmpty(targetRemovalId) || String.IsNullOrEmpty(CrazyTowerDatabaseHelper.UserGUID))
 		{
 			yield break;
 		}

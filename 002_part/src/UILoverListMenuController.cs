@@ -68,9 +68,9 @@ public class UILoverListMenuController : UISubController {
 			}
 		}
 
-		// Assumes the scroll view camera exists; the null check above only guards the size and
-		// rect setup.
-		viewCamera.enabled = true;
+		if (viewCamera != null) {
+			viewCamera.enabled = true;
+		}
 
 		isInit = true;
 	}

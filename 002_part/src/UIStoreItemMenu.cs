@@ -367,7 +367,7 @@ public class UIStoreItemMenu : MonoBehaviour, IPopUpListener
 			if( parameterFrame != null ) {
 				parameterFrame.Hide( false );
 			}
-			if( tension != null ) {
+			if( tension != null && mAvatarData != null ) {
 				tension.spriteId = tension.GetSpriteIdByName( mAvatarData.GetTensionIconImageName( true ) );
 				tension.Hide( false );
 			}

@@ -40,8 +40,6 @@ public class UIStoreMenuController : UISubController
 		else if( !TutorialManager.IsFinish( "t_Quickstock" ) ) {
 			TutorialManager.Instance.StartTutorial( "t_Quickstock", markObject );
 		}
-		// Init re-enables the delete button, so this lock holds only if this check runs after
-		// Init.
 		if( !TutorialManager.IsFinishBusinessTutorial() ) {
 			delButton.controlIsEnabled = false;
 		}
@@ -122,7 +120,7 @@ public class UIStoreMenuController : UISubController
 			delButton.scriptWithMethodToInvoke = this;
 			delButton.methodToInvoke = "DeleteButton";
 			delButton.Text = LanguageLibrary.GetText( "FloorDelete" );
-			delButton.controlIsEnabled = true;
+			delButton.controlIsEnabled = TutorialManager.IsFinishBusinessTutorial();
 		}
 		
 		// ドーピングボタン

@@ -30,8 +30,8 @@ public class VIPLibrary : MonoBehaviour
 			data.LeftLegId2				= param["mLegL2"].ToString();
 			data.RightLegId				= param["mLegR"].ToString();
 			data.RightLegId2			= param["mLegR2"].ToString();
-			data.DecoB					= param["mDecoH"].ToString();
-			data.DecoH					= param["mDecoB"].ToString();
+			data.DecoH					= param["mDecoH"].ToString();
+			data.DecoB					= param["mDecoB"].ToString();
 			data.WeaponL				= param["mWeaponL"].ToString();
 			data.WeaponR				= param["mWeaponR"].ToString();
             data.Food = (int)param["mFood"];
@@ -47,8 +47,8 @@ public class VIPLibrary : MonoBehaviour
             Color32 skin = new Color32(byte.Parse(param["mR"].ToString()), byte.Parse(param["mG"].ToString()), byte.Parse(param["mB"].ToString()), 255);
 			data.SkinColor				= skin;
             data.IsBody2SkinColor = (int)param["mSkin"];
-			// dataList is static, so loading twice throws on the first repeated key.
-			dataList.Add(key, data);
+			// dataList is static, so loading twice replaces the entries it holds.
+			dataList[key] = data;
 		}
 	}
 	

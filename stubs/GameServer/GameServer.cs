@@ -170,8 +170,7 @@ public class GameServer
 
 	static readonly string[] FriendFields = { "ctid", "ctname", "floor", "ftype", "fcode", "tw", "fb" };
 
-	// the friends of ctid as the game reads them; each object starts with its position "no",
-	// since the game's reader passes over the first property of the list
+	// the friends of ctid as the game reads them
 	string FriendList(string ctid)
 	{
 		string file = FriendsFile(ctid);
@@ -182,7 +181,6 @@ public class GameServer
 			foreach (JsonData entry in JsonMapper.ToObject(File.ReadAllText(file)))
 			{
 				JsonData friend = new JsonData();
-				friend["no"] = list.Count;
 				foreach (string field in FriendFields)
 				{
 					friend[field] = entry.ContainsKey(field) && entry[field] != null ? entry[field].ToString() : string.Empty;
