@@ -51,8 +51,8 @@ public class EventData
 	public static List<int> GetIdList()
 	{
 		List<int> ids = new List<int>();
-		var keys = BriterenDataTableManager.Instance.GetTable( TABLE );
-		foreach( string key in keys.Keys ) {
+		var table = BriterenDataTableManager.Instance.GetTable( TABLE );
+		foreach( string key in table.Keys ) {
 			ids.Add( int.Parse( key ) );
 		}
 		return ids;

@@ -64,9 +64,7 @@ public class RivalTower : MonoBehaviour
 
 		if(iconSprite != null)
 		{
-			string imgName1 = towerData.GetImageName();
-
-			iconSprite.spriteId = iconSprite.GetSpriteIdByName(imgName1);
+			iconSprite.spriteId = iconSprite.GetSpriteIdByName(towerData.GetImageName());
 			iconSprite.Hide(false);
 		}
 
@@ -74,14 +72,14 @@ public class RivalTower : MonoBehaviour
 		{
 			// A locked tower shows as a black silhouette; full white restores the sprite's own
 			// colours.
-			iconSprite.color = new Color(0, 0, 0, 1f);
+			iconSprite.color = Color.black;
 
 			if(iconLock != null)		{ iconLock.Hide(false); }
             if (levelText != null)      { levelText.Text = towerData.Level.ToString(); }
 		}
 		else
 		{
-			iconSprite.color = new Color(1f, 1f, 1f, 1f);
+			iconSprite.color = Color.white;
 
 			if(iconLock != null)		{ iconLock.Hide(true); }
             if (levelText != null)      { levelText.Text = string.Empty; }

@@ -12,7 +12,7 @@ public class RivalTowerData
 	public string nameEn;		// タワー名前(英語)
 	public string treasureNameJp;		// お宝名前(日本語)
 	public string treasureNameEn;		// お宝名前(英語)
-    private int lv;				// 攻略済みかどうか
+    private int lv;				// レベル
 	public int crazy;			// 使用クレイジー
 	public int hour;			// 奪取可能時間(時)
 	public int minute;			// 奪取可能時間(分)
@@ -64,8 +64,7 @@ public class RivalTowerData
 	public string GetImageName()
 	{
 		// Pads the id to two digits: uid 7 gives "rival07", uid 123 gives "rival123".
-		string str = string.Format("rival{0:D2}", uid);
-		return str;
+		return string.Format("rival{0:D2}", uid);
 	}
 
 	// お宝名前
@@ -86,18 +85,17 @@ public class RivalTowerData
 	{
 		// The English treasure name doubles as the image name, so renaming it changes which image
 		// loads.
-		string str = treasureNameEn;
-		return str;
+		return treasureNameEn;
 	}
 
 	// 成功確率
 	// total_crazy : 合計クレイジ数
-	// ex          : 強化ボーナス
-	public float GetSuccessRate(int total_crazy, int ex)
+	// bonus       : 強化ボーナス
+	public float GetSuccessRate(int total_crazy, int bonus)
 	{
-		// Worked example: total_crazy 50, ex 20, crazy 40 gives 50 * 1.2 / 40 = 1.5, so the rate
+		// Worked example: total_crazy 50, bonus 20, crazy 40 gives 50 * 1.2 / 40 = 1.5, so the rate
 		// is not capped at 1. A crazy of zero yields infinity or NaN rather than an exception.
-		float rate = (float)total_crazy * (1.0f + (float)ex / 100.0f) / (float)crazy;
+		float rate = total_crazy * (1.0f + bonus / 100.0f) / crazy;
 		return rate;
 	}
 
@@ -106,9 +104,9 @@ public class RivalTowerData
 	{
 		// Scales crazy by a random factor between 0.8 and 1.2, then truncates toward zero: crazy
 		// 10 gives values from 8 up to about 12.
-		int n = (int)((float)crazy * UnityEngine.Random.Range(0.8f,1.2f));
-		Debug.Log("UseCrazy: "+n); 
-		return n;
+		int useCrazy = (int)(crazy * UnityEngine.Random.Range(0.8f,1.2f));
+		Debug.Log("UseCrazy: "+useCrazy); 
+		return useCrazy;
 	}
 
 	// クレイジメニュー名前
@@ -139,8 +137,7 @@ public class RivalTowerData
 			return string.Empty;
 		}
 
-		string str = cmNameEn[index];
-		return str;
+		return cmNameEn[index];
 	}
 
 }

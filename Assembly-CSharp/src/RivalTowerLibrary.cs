@@ -12,12 +12,12 @@ public class RivalTowerLibrary : MonoBehaviour {
     public static SortedDictionary<int, RivalTowerData> dataList = new SortedDictionary<int, RivalTowerData>();
 
     public void Load() {
-        Hashtable gdeTable = BriterenDataTableManager.Instance.GetTable("RivalTowerTable");
+        Hashtable table = BriterenDataTableManager.Instance.GetTable("RivalTowerTable");
 
         //データを一括で読み込んでいる
-        foreach (string key in gdeTable.Keys) {
+        foreach (string key in table.Keys) {
 
-            Hashtable temp = BriterenDataTableManager.Instance.GetTableFromID("RivalTowerTable", key);
+            Hashtable row = BriterenDataTableManager.Instance.GetTableFromID("RivalTowerTable", key);
             RivalTowerData data = new RivalTowerData();
 
             // Table keys must be integer strings; a non-numeric key makes int.Parse throw and
@@ -25,39 +25,39 @@ public class RivalTowerLibrary : MonoBehaviour {
             data.uid = int.Parse(key);
            
             //名前
-            data.nameJp = temp["mTextJ"].ToString();
-            data.nameEn = temp["mTextE"].ToString();
+            data.nameJp = row["mTextJ"].ToString();
+            data.nameEn = row["mTextE"].ToString();
 
             // Each row has exactly four menu items, columns CM1..CM4 with J/E suffixes and rates
             // mCM1..mCM4.
-            for (int i = 0; i < 4; i++) {
-                data.cmNameJp[i] = temp["CM" + (i + 1) + "J"].ToString();
-                data.cmNameEn[i] = temp["CM" + (i + 1) + "E"].ToString();
-                data.cmRate[i] = (int)temp["mCM" + (i + 1)];
+            for (int i = 0; i < RivalTowerData.cm_num; i++) {
+                data.cmNameJp[i] = row["CM" + (i + 1) + "J"].ToString();
+                data.cmNameEn[i] = row["CM" + (i + 1) + "E"].ToString();
+                data.cmRate[i] = (int)row["mCM" + (i + 1)];
             }
 
             //お宝
-            data.treasureNameJp = temp["mLoverID"].ToString();
-            data.treasureNameEn = temp["mLoverID"].ToString();
+            data.treasureNameJp = row["mLoverID"].ToString();
+            data.treasureNameEn = row["mLoverID"].ToString();
 
             //レベル
-            data.Level = (int)temp["mLevel"];
-            data.crazy = (int)temp["mStrength"];
+            data.Level = (int)row["mLevel"];
+            data.crazy = (int)row["mStrength"];
 
             //時刻
-            string str = temp["mTime"].ToString();
+            string timeText = row["mTime"].ToString();
             // mTime must be "h:m:s"; fewer than three parts throws, and extra parts are ignored,
             // e.g. "1:30:00" gives 1, 30, 0.
-            string[] stmp = str.Split(':');
-            data.hour = int.Parse(stmp[0]);
-            data.minute = int.Parse(stmp[1]);
-            data.second = int.Parse(stmp[2]);
+            string[] timeParts = timeText.Split(':');
+            data.hour = int.Parse(timeParts[0]);
+            data.minute = int.Parse(timeParts[1]);
+            data.second = int.Parse(timeParts[2]);
 
             //初期コイン、ゲーム終了コイン、コイン獲得率、お宝獲得率
-            data.first_coin = (int)temp["mFirstCoin"];
-            data.coin = (int)temp["mScondCoin"];
-            data.coin_rate = (int)temp["mCoinChances"];
-            data.TreasureRate = (int)temp["mLoverRatio"];            
+            data.first_coin = (int)row["mFirstCoin"];
+            data.coin = (int)row["mScondCoin"];
+            data.coin_rate = (int)row["mCoinChances"];
+            data.TreasureRate = (int)row["mLoverRatio"];            
             //リストへの登録
             dataList.Add(data.uid, data);
             
@@ -69,69 +69,69 @@ public class RivalTowerLibrary : MonoBehaviour {
     }
 
     public static RivalTowerData GetData(int id) {
-        RivalTowerData tmp = null;
+        RivalTowerData result = null;
         foreach (RivalTowerData data in dataList.Values) {
             if (data.uid == id) {
-                tmp = data;
+                result = data;
                 break;
             }
         }
-        return tmp;
+        return result;
     }
 
     //注※　GDEに言語対応がない場合は英語を引数に入れて問い合わせる
     public static RivalTowerData GetData(string name) {
-        RivalTowerData tmp = null;
+        RivalTowerData result = null;
         foreach (RivalTowerData data in dataList.Values) {
             // The name match uses the English name and ignores case; no match returns null.
             if (string.Compare(data.nameEn, name, true) == 0) {
-                tmp = data;
+                result = data;
                 break;
             }
         }
-        return tmp;
+        return result;
     }
 
     //注※　GDEに言語対応がない場合は英語を引数に入れて問い合わせる
-    public static RivalTowerData GetDataForTreasureName(string tresureName)
+    public static RivalTowerData GetDataForTreasureName(string treasureName)
     {
-        RivalTowerData tmp = null;
+        RivalTowerData result = null;
         foreach (RivalTowerData data in dataList.Values)
         {
-            if (data != null && string.Compare(data.treasureNameEn, tresureName, true) == 0)
+            if (data != null && string.Compare(data.treasureNameEn, treasureName, true) == 0)
             {
-                tmp = data;
+                result = data;
                 break;
             }
         }
-        return tmp;
+        return result;
     }
 
     //注※　GDEに言語対応がない場合は英語を引数に入れて問い合わせる
     public static RivalTowerData GetDataForCrazyMenuName(string cmName, ref int index)
     {
-        RivalTowerData tmp = null;
+        RivalTowerData result = null;
         foreach (RivalTowerData data in dataList.Values)
         {
             // index is written only on a match, so the caller's value is left unchanged when null
             // is returned.
-            for (int i = 0; i < 4; i++) {
+            for (int i = 0; i < RivalTowerData.cm_num; i++) {
                 if (string.Compare(data.cmNameEn[i], cmName, true) == 0)
                 {
-                    tmp = data;
+                    result = data;
                     index = i;
                     break;
                 }
             }
-            if (tmp != null) { break; }
+            if (result != null) { break; }
         }
-        return tmp;
+        return result;
     }
 
     public static int GetTotalCrazyMenuNum() 
     {
         // Assumes four menu items per tower, e.g. 5 towers give 20.
-        return dataList.Count * 4;
+        return dataList.Count * RivalTowerData.cm_num;
     }
  
 }

@@ -12,26 +12,23 @@ public class SNSFeedLibrary : MonoBehaviour
 	
 	public void Load() {
 		
-		var keys		= BriterenDataTableManager.Instance.GetTable("SNSFeedTable"); 
+		var table		= BriterenDataTableManager.Instance.GetTable("SNSFeedTable"); 
 		// A missing table leaves dataList as it is and loads nothing.
-		if(keys == null){
+		if(table == null){
 			return;
 		}
-		int loadNume = 0;
-
-		foreach(string key in keys.Keys) {
-			Hashtable table	= BriterenDataTableManager.Instance.GetTableFromID("SNSFeedTable",key);
+		foreach(string key in table.Keys) {
+			Hashtable row	= BriterenDataTableManager.Instance.GetTableFromID("SNSFeedTable",key);
 		
 			SNSFeedData		data  = new SNSFeedData();
-			data.titleJ	= table["mTitleJ"].ToString();
-			data.titleE	= table["mTitleE"].ToString();
+			data.titleJ	= row["mTitleJ"].ToString();
+			data.titleE	= row["mTitleE"].ToString();
 			
-			data.msgJ	= table["mTextJ"].ToString();
-			data.msgE	= table["mTextE"].ToString();
-			data.jewel = int.Parse(table["mJewel"].ToString());
+			data.msgJ	= row["mTextJ"].ToString();
+			data.msgE	= row["mTextE"].ToString();
+			data.jewel = int.Parse(row["mJewel"].ToString());
 			// dataList is static, so a second Load on any instance replaces the entries it holds.
 			dataList[key] = data;
-			loadNume++;
 		}
 	}
 	

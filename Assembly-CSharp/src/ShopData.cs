@@ -16,7 +16,7 @@ public class ShopData
 	public string spriteCollectionName = string.Empty;
 	public int IndustryType = -1;
 	public Color IndustryColor = Color.white;
-	ItemData[] items = new ItemData[ 4 ];
+	ItemData[] items = new ItemData[ CommercialFloorData.ItemMax ];
 
 	public ShopData( string id )
 	{

@@ -24,16 +24,16 @@ public class ShopLibrary : MonoBehaviour
 	
 	public void Load()
 	{
-		var keys		= BriterenDataTableManager.Instance.GetTable("ShopTable"); 
-		foreach(string key in keys.Keys) {
-			Hashtable	row					= BriterenDataTableManager.Instance.GetTableFromID("ShopTable",key);;
+		var table		= BriterenDataTableManager.Instance.GetTable("ShopTable"); 
+		foreach(string key in table.Keys) {
+			Hashtable	row					= BriterenDataTableManager.Instance.GetTableFromID("ShopTable",key);
 			ShopData	data				= new ShopData(key);
 			data.nameJp						= row["mTextJ"].ToString();
 			data.nameEn						= row["mTextE"].ToString();
 			// The cast unboxes, so the cell must hold a boxed int or it throws.
 			data.threshold					= (int)row["mThreshold"];
 			// Table columns are numbered 1 to 4 while item slots are 0 to 3.
-			for (int i = 0; i < 4; i++) {
+			for (int i = 0; i < CommercialFloorData.ItemMax; i++) {
 				int	index 	= i + 1;
                 int stock = (int)row["mStock" + index];
                 data.SetItemData(i,
@@ -44,7 +44,7 @@ public class ShopLibrary : MonoBehaviour
 				);
 				// Only the fourth item, and only with stock above zero, is registered under its
 				// item ID; an ID repeated across shops makes Add throw.
-				if(i == 3 && stock > 0) {//crazy
+				if(i == CommercialFloorData.ItemMax - 1 && stock > 0) {//crazy
 					cmList.Add(row["mItemID" + index].ToString(), data.GetItemData(i));
 				}
 			}
@@ -53,23 +53,23 @@ public class ShopLibrary : MonoBehaviour
 			// A key matching no prefix keeps the default IndustryType and is not counted, but is
 			// still added to dataList.
 			if(key.StartsWith(FloorIdPrefix.Residential)) {
-				data.IndustryType = 0;
+				data.IndustryType = (int)FloorData.EIndustryType.eResidential;
 				data.IndustryColor = Constants.IndustryColor.Residential;
 			}
 			else if(key.StartsWith(FloorIdPrefix.Food)) {
-				data.IndustryType = 1;
+				data.IndustryType = (int)FloorData.EIndustryType.eFood;
 				data.IndustryColor = Constants.IndustryColor.Food;
 			}
 			else if(key.StartsWith(FloorIdPrefix.Entertain)) {
-				data.IndustryType = 2;
+				data.IndustryType = (int)FloorData.EIndustryType.eEntertainment;
 				data.IndustryColor = Constants.IndustryColor.Entertainment;
 			}
 			else if(key.StartsWith(FloorIdPrefix.Service)) {
-				data.IndustryType = 3;
+				data.IndustryType = (int)FloorData.EIndustryType.eService;
 				data.IndustryColor = Constants.IndustryColor.Service;
 			}
 			else if(key.StartsWith(FloorIdPrefix.Retail)) {
-				data.IndustryType = 4;
+				data.IndustryType = (int)FloorData.EIndustryType.eRetail;
 				data.IndustryColor = Constants.IndustryColor.Retail;
 			}
 			else {

@@ -10,8 +10,8 @@ public class TutorialLibrary : MonoBehaviour
 	}	
 	
 	public void Load() {
-		var keys = BriterenDataTableManager.Instance.GetTable("TutorialDataTable"); 
-		foreach(string key in keys.Keys) {
+		var table = BriterenDataTableManager.Instance.GetTable("TutorialDataTable"); 
+		foreach(string key in table.Keys) {
 			Hashtable	param							= BriterenDataTableManager.Instance.GetTableFromID("TutorialDataTable",key);;
 			TutorialData	data				= new TutorialData();
 			data.Id							= int.Parse(param["mID"].ToString());

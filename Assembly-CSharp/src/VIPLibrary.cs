@@ -10,8 +10,8 @@ public class VIPLibrary : MonoBehaviour
 	}	
 	
 	public void Load() {
-		var keys		= BriterenDataTableManager.Instance.GetTable("VIPDataTable"); 
-		foreach(string key in keys.Keys) {
+		var table		= BriterenDataTableManager.Instance.GetTable("VIPDataTable"); 
+		foreach(string key in table.Keys) {
 			Hashtable	param			= BriterenDataTableManager.Instance.GetTableFromID("VIPDataTable",key);;
 			AvatarData	data			= new AvatarData();
 			data.AvatarId				= key;
