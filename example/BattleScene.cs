@@ -3,8 +3,8 @@ using System.Collections;
 
 // Rival battles, treasures, lovers and the crazy menu list: the battle and lover panels under
 // /UIController, /BattleController, the treasure room, the rival select screen (/RivalSelect, a
-// host screen standing in for the battle screens outside the first commit), the arm, and the
-// prefabs Particles/bullets and EnemiesRes/EnemyNNN.
+// host screen standing in for the game's battle screens, which these scripts don't hold), the
+// arm, and the prefabs Particles/bullets and EnemiesRes/EnemyNNN.
 public static class BattleScene
 {
 	// the lovers of RivalTowerTable (mLoverID): one treasure each
@@ -167,7 +167,7 @@ public static class BattleScene
 		GameObject row = Host.NewPrefab( "CrazyMenuItem" );
 		UICrazyMenuItem item = row.AddComponent<UICrazyMenuItem>();
 		item.missionName = SceneKit.Label( row, "MissionName", "??????" );
-		for( int i = 0; i < 4; i++ ) {
+		for( int i = 0; i < RivalTowerData.cm_num; i++ ) {
 			GameObject cm = SceneKit.Child( row, "CM" + i );
 			cm.transform.localPosition = new Vector3( 0.3f * i, 0.0f, 0.0f );
 			item.cmList[ i ] = cm.AddComponent<tk2dSprite>();
@@ -217,8 +217,9 @@ public static class BattleScene
 	}
 }
 
-// Host screen for the battle screens outside the first commit: it sets up the rival towers and
-// player avatars with itself as their screen, and runs the coroutines they start by name.
+// Host screen for the game's battle screens, which these scripts don't hold: it sets up the rival
+// towers and player avatars with itself as their screen, and runs the coroutines they start by
+// name.
 public class RivalSelectScreen : MonoBehaviour
 {
 	public RivalTower[] towers;

@@ -90,8 +90,8 @@ public static class FloorScene
 		UIButton upgrade = SceneKit.Button( panel, "UpgradeButton" );
 		c.upgradeButton = upgrade.gameObject.AddComponent<UIUpgradeButton>();
 		c.upgradeButton.label = upgrade.spriteText;
-		for( int i = 0; i < 4; i++ ) {
-			c.uiStoreItemMenus[ i ] = StoreItem( panel, "Item" + i, i == 3 );
+		for( int i = 0; i < CommercialFloorData.ItemMax; i++ ) {
+			c.uiStoreItemMenus[ i ] = StoreItem( panel, "Item" + i, i == CommercialFloorData.ItemMax - 1 );
 		}
 		c.delButton = SceneKit.Button( panel, "DeleteButton" );
 		c.dopingButton = SceneKit.Button( panel, "DopingButton" );

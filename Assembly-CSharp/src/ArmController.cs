@@ -135,8 +135,8 @@ public class ArmController : MonoBehaviour
     {
         if( tank != null )
         {
-            string itemName = string.Format("{0:S}{1:D}", tank.name, level );
-            tank.spriteId = tank.GetSpriteIdByName( itemName );
+            string spriteName = string.Format("{0:S}{1:D}", tank.name, level );
+            tank.spriteId = tank.GetSpriteIdByName( spriteName );
         }
     }
 

@@ -127,21 +127,21 @@ public class AvatarManager : MonoBehaviour
 			avatarData.Entertainment = 9;
 			avatarData.Service = 0;
 			avatarData.Retail = 0;
-			avatarData.FavoriteIndustry = 1;
+			avatarData.FavoriteIndustry = (int)FloorData.EIndustryType.eFood;
 			tutorialId = "t_Staff1";
 		} else if (!TutorialManager.IsFinish("t_Staff2")) {
 			avatarData.Food = 8;
 			avatarData.Entertainment = 8;
 			avatarData.Service = 0;
 			avatarData.Retail = 0;
-			avatarData.FavoriteIndustry = 1;
+			avatarData.FavoriteIndustry = (int)FloorData.EIndustryType.eFood;
 			tutorialId = "t_Staff2";
 		} else if (!TutorialManager.IsFinish("t_Staff3")) {
 			avatarData.Food = 7;
 			avatarData.Entertainment = 7;
 			avatarData.Service = 0;
 			avatarData.Retail = 0;
-			avatarData.FavoriteIndustry = 1;
+			avatarData.FavoriteIndustry = (int)FloorData.EIndustryType.eFood;
 			tutorialId = "t_Staff3";
 		}
 		if (isFinish) {
@@ -157,21 +157,21 @@ public class AvatarManager : MonoBehaviour
 	public bool AddAvatar(int targetFloor, bool isSNS = false, bool isTutorial = false, string snsId = "")
 	{
   		GameObject obj = null;
-		bool isDraw = true;
+		bool isVisitorOnly = true;
 		
 		FloorData floorData = FloorManager.GetFloorData(targetFloor);
 		if (IsAddAvatar()) {
   			if (floorData != null && floorData.IsResidential()) {
   				ResidentialFloorData data = (ResidentialFloorData)floorData;
   				if (data.IsStay()) {
-  					isDraw = false;
+  					isVisitorOnly = false;
   				}
   			}
 		} else {
 			return false;
 		}
 		
-		if (!isDraw) {
+		if (!isVisitorOnly) {
 			string key = null;
 	    	obj = CreateAvatarObject(avatarPrefab);
 	    	AvatarController controller = obj.GetComponent<AvatarController>();
@@ -274,8 +274,7 @@ public class AvatarManager : MonoBehaviour
 				controller.ShowSNS(avatarData.FacebookId, avatarData.TwitterId);
 			}
 		}
-  		int order = avatarData.LocalOrderInFloor;
-		controller.InitPosition(order);
+		controller.InitPosition(avatarData.LocalOrderInFloor);
 		controller.PlayAnimation("wait", true, 1f, WrapMode.Loop);
 		
 		// Dictionaryに追加
@@ -289,12 +288,9 @@ public class AvatarManager : MonoBehaviour
 	{
 		ClearAvatarList();
 		
-		int count = 0;
-		
 		foreach(string key in AvatarDataList.Keys)
 		{
 			AddAvatar(key, AvatarDataList[key]);
-			count++;
 		}
 		UpdateTension();
 	}
@@ -394,45 +390,45 @@ public class AvatarManager : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Returns the avatar key, which is nameIdF followed by nameIdL. The format "{0:1000}" writes a
+	/// Returns the avatar key, which is lastNameId followed by firstNameId. The format "{0:1000}" writes a
 	/// literal 1 and then three padded digits, so 42 becomes "1042". With "0000", 42 becomes
 	/// "0042". Picking repeats until both names share a culture and the key is unused.
 	/// </summary>
 	private static string GenerateAvatarName(AvatarData avd, int gender)
 	{
-		string avatarName = string.Empty;
-		string nameIdF = string.Empty;
-		string nameIdL = string.Empty;
+		string key = string.Empty;
+		string lastNameId = string.Empty;
+		string firstNameId = string.Empty;
 		
 		AvatarName firstName = null;
 		AvatarName lastName = null;
-		bool isExists = false;
-		while (!isExists) {
+		bool isUnique = false;
+		while (!isUnique) {
 			
-			int range = 0;
+			int nameIndex = 0;
 			
 			if (gender == 1) {
-				range = UnityEngine.Random.Range(0, AvatarLibrary.NameRange[1]);
-				nameIdF = string.Format("{0:1000}", range);
+				nameIndex = UnityEngine.Random.Range(0, AvatarLibrary.NameRange[1]);
+				lastNameId = string.Format("{0:1000}", nameIndex);
 			} else {
-				range = UnityEngine.Random.Range(0, AvatarLibrary.NameRange[0]);
-				nameIdF = string.Format("{0:0000}", range);
+				nameIndex = UnityEngine.Random.Range(0, AvatarLibrary.NameRange[0]);
+				lastNameId = string.Format("{0:0000}", nameIndex);
 			}
 			
 			switch (gender) {
 			case 1:
-				range = UnityEngine.Random.Range(0, AvatarLibrary.NameRange[2]);
-				nameIdL = string.Format("{0:2000}", range);
+				nameIndex = UnityEngine.Random.Range(0, AvatarLibrary.NameRange[2]);
+				firstNameId = string.Format("{0:2000}", nameIndex);
 				break;
 				
 			case 2:
-				range = UnityEngine.Random.Range(0, AvatarLibrary.NameRange[3]);
-				nameIdL = string.Format("{0:3000}", range);
+				nameIndex = UnityEngine.Random.Range(0, AvatarLibrary.NameRange[3]);
+				firstNameId = string.Format("{0:3000}", nameIndex);
 				break;
 				
 			case 3:
-				range = UnityEngine.Random.Range(0, AvatarLibrary.NameRange[4]);
-				nameIdL = string.Format("{0:4000}", range);
+				nameIndex = UnityEngine.Random.Range(0, AvatarLibrary.NameRange[4]);
+				firstNameId = string.Format("{0:4000}", nameIndex);
 				break;
 			default:
 				Debug.LogWarning("None Gender Update Unknow: "+gender);
@@ -440,26 +436,26 @@ public class AvatarManager : MonoBehaviour
 				break;
 			}
 			
-			firstName = AvatarLibrary.GetAvatarName(nameIdL);
-			lastName = AvatarLibrary.GetAvatarName(nameIdF);
+			firstName = AvatarLibrary.GetAvatarName(firstNameId);
+			lastName = AvatarLibrary.GetAvatarName(lastNameId);
 			if (firstName.NameCul == lastName.NameCul) {
-				avatarName = nameIdF + nameIdL;
-				if (!AvatarDataList.ContainsKey(avatarName)) {
-					isExists = true;
+				key = lastNameId + firstNameId;
+				if (!AvatarDataList.ContainsKey(key)) {
+					isUnique = true;
 				}
 			}
 		}
 		
-		avd.FirstNameId = nameIdL;
-		avd.LastNameId = nameIdF;
-		if (AvatarLibrary.GetAvatarName(nameIdF).NameCul == "JP") {
+		avd.FirstNameId = firstNameId;
+		avd.LastNameId = lastNameId;
+		if (AvatarLibrary.GetAvatarName(lastNameId).NameCul == "JP") {
 			avd.AvatarNameJ = lastName.NameJPN + " " + firstName.NameJPN;
 		} else {
 			avd.AvatarNameJ = firstName.NameJPN + " " + lastName.NameJPN;
 		}
 		avd.AvatarNameE= firstName.NameENG + " " + lastName.NameENG;
 		
-		return avatarName;
+		return key;
 	}
 	
 
@@ -505,8 +501,8 @@ public class AvatarManager : MonoBehaviour
      }
      
      /// <summary>
-     /// Each record adds (InvolvedFloor - POOL_INIT_AVATAR) * 50. For example, floor 15 gives (15 -
-     /// 10) * 50 = 250, and floors below 10 lower the total. Changing the pool size changes rent.
+     /// Each record adds (InvolvedFloor - FloorManager.FloorOffset) * 50. For example, floor 15 gives
+     /// (15 - 10) * 50 = 250, and floors below 10 lower the total.
      /// </summary>
      public static int CalcHouseRent()
      {	
@@ -514,8 +510,8 @@ public class AvatarManager : MonoBehaviour
      	foreach(AvatarData a in AvatarDataList.Values)
      	{
      		if (a != null) {
-     			int bubble = a.InvolvedFloor - POOL_INIT_AVATAR;
-     			rent += bubble*50;
+     			int floorSeq = a.InvolvedFloor - FloorManager.FloorOffset;
+     			rent += floorSeq*50;
      		}
      	}
      	

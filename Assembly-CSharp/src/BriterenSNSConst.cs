@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// SNS friends fetched by SNSController (id -> name), usable as residents, with a copy of the last
-/// fetch that ResoreSNSFriends puts back.
+/// fetch that RestoreSNSFriends puts back.
 /// </summary>
 public class BriterenSNSConst
 {
@@ -40,7 +40,7 @@ public class BriterenSNSConst
 		return count;
 	}
 
-	// keeps the fetched lists for ResoreSNSFriends
+	// keeps the fetched lists for RestoreSNSFriends
 	public static void KeepSNSFriends()
 	{
 		lastTwitterFollowers = new Dictionary<string, string>( TwitterFollowers );
@@ -48,7 +48,7 @@ public class BriterenSNSConst
 	}
 
 	// puts back a list emptied since the last fetch
-	public static void ResoreSNSFriends()
+	public static void RestoreSNSFriends()
 	{
 		if( TwitterFollowers.Count == 0 ) {
 			foreach( KeyValuePair<string, string> pair in lastTwitterFollowers ) {

@@ -160,7 +160,7 @@ public class CrazyTowerDatabaseHelper
 	// the player's id as last read, for the database it was read from; empty before SelectGUID
 	public static string UserGUID {
 		get {
-			return userGUIDPath != null && userGUIDPath == DatabaseFactory.siaoqodbPath ? userGUID : string.Empty;
+			return userGUIDPath != null && userGUIDPath == DatabaseFactory.siaqodbPath ? userGUID : string.Empty;
 		}
 	}
 
@@ -178,7 +178,7 @@ public class CrazyTowerDatabaseHelper
 			UpdateMiscell( entity );
 		}
 		userGUID = entity.user_uid;
-		userGUIDPath = DatabaseFactory.siaoqodbPath;
+		userGUIDPath = DatabaseFactory.siaqodbPath;
 		return userGUID;
 	}
 

@@ -25,7 +25,7 @@ public class Elevator : MonoBehaviour
     private int   mFloor;
     private float targetPosY;
 
-    private bool isAbove;	//trueで上方向移動
+    private bool isMovingUp;	//trueで上方向移動
     private bool isFocusCamera;
 
     public float WaitTime
@@ -85,7 +85,7 @@ public class Elevator : MonoBehaviour
         mFloor = 0;
 
         isMove  = false;
-        isAbove = false;
+        isMovingUp = false;
 
         mTransform.localPosition = Vector3.zero;
     }
@@ -95,8 +95,8 @@ public class Elevator : MonoBehaviour
         if (sprite != null)
         {
             // The sprite name follows the level: level 2 looks up "elv2".
-            string itemName = string.Format( "elv{0:D}", level );
-            sprite.spriteId = sprite.GetSpriteIdByName(itemName);
+            string spriteName = string.Format( "elv{0:D}", level );
+            sprite.spriteId = sprite.GetSpriteIdByName(spriteName);
         }
 
         mLevel = level;
@@ -130,11 +130,11 @@ public class Elevator : MonoBehaviour
         // equal to mFloor moves down.
         if( target > mFloor )
         {
-            isAbove = true;
+            isMovingUp = true;
         }
         else
         {
-            isAbove = false;
+            isMovingUp = false;
         }
 
         mFloor = target;
@@ -144,17 +144,17 @@ public class Elevator : MonoBehaviour
 
     public void Move()
     {
-        if( isAbove )
+        if( isMovingUp )
         {
-            Above( );
+            MoveUp( );
         }
         else
         {
-            Below();
+            MoveDown();
         }
     }
 
-    public bool Above()
+    public bool MoveUp()
     {
         Vector3 pos = mTransform.localPosition;
 
@@ -190,7 +190,7 @@ public class Elevator : MonoBehaviour
         return false;
     }
 
-    public bool Below()
+    public bool MoveDown()
     {
         Vector3 pos = mTransform.localPosition;
 

@@ -126,8 +126,7 @@ public class ElevatorController : MonoBehaviour
             // wait with get down people
             ElvGetDown( );
 
-            float waitTime = elevator.WaitTime;
-            yield return new WaitForSeconds( waitTime );
+            yield return new WaitForSeconds( elevator.WaitTime );
 
             moveDirection = 2;    // move down
 
@@ -182,8 +181,8 @@ public class ElevatorController : MonoBehaviour
         {
             ac.PlayAnimation( "getdown", false, 1.0f, WrapMode.Once );
 
-            // Only type 0 returns false. Those passengers show a coin effect instead of getting
-            // off.
+            // Only VipType.NORMAL returns false. Those passengers show a coin effect instead
+            // of getting off.
             if( !getDown )
             {
                 ac.CoinEffect( );
@@ -198,7 +197,7 @@ public class ElevatorController : MonoBehaviour
     /// 返り値で乗客をフロアに出すか決める
     private bool vipEffect( int type )
     {
-        // Every type except 0 lets the passenger get off onto the floor.
+        // Every type except VipType.NORMAL lets the passenger get off onto the floor.
         bool getDown = true;
 
         string tutorialName    = string.Empty;
@@ -206,7 +205,7 @@ public class ElevatorController : MonoBehaviour
 
         switch( type )
         {
-            case 0: // コムギ
+            case (int)VipType.NORMAL: // コムギ
 
                 getDown = false;
                 isDispMarquee = false;
@@ -248,7 +247,7 @@ public class ElevatorController : MonoBehaviour
 
                 break;
 
-            case 1: // ジュエル
+            case (int)VipType.JEWELER: // ジュエル
 
                 // The cast truncates (x+5)/5: floors 0-4 give 1, 5-9 give 2, and 12 gives 3.
                 mGetJewel = (int)( (targetFloorNo + 5) / 5.0f );
@@ -259,10 +258,10 @@ public class ElevatorController : MonoBehaviour
 
                 break;
 
-            case 2: // 警部
+            case (int)VipType.DOCTOR: // 警部
                 break;
 
-            case 3: // 卸売り
+            case (int)VipType.CARDBOARD: // 卸売り
                 
                 // Kept for ArrivalMessage's item name. It is not cleared, so types that don't set
                 // it reuse the previous value.
@@ -272,7 +271,7 @@ public class ElevatorController : MonoBehaviour
 
                 break;
 
-            case 4: // 有名人
+            case (int)VipType.CELEBRITY: // 有名人
 
                 itemIndex = FloorManager.QuickSellItem( targetFloorNo );
 
@@ -280,7 +279,7 @@ public class ElevatorController : MonoBehaviour
 
                 break;
 
-            case 5: // 不動産
+            case (int)VipType.REALTOR: // 不動産
                 
                 int addAvatarNum = FloorManager.Instance.GetBlankBed( targetFloorNo );
                 for (int i = 0; i < addAvatarNum; i++)
@@ -293,21 +292,21 @@ public class ElevatorController : MonoBehaviour
 
                 break;
 
-            case 6: // ビル
+            case (int)VipType.WORKCLOTH: // ビル
 
                 FloorManager.ShorteningBuild( targetFloorNo );
                 tutorialName      = "t_VIPBuilding";
 
                 break;
 
-            case 7: // 魅力
+            case (int)VipType.REVIEWER: // 魅力
 
                 FloorManager.QuickSelling( targetFloorNo ); // フロアより、個数分回収　売上げたら出す機能
                 tutorialName = "t_VIPCharisma";
 
                 break;
 
-            case 8: // 怪盗
+            case (int)VipType.CAT: // 怪盗
                 isDispMarquee = false;
                 break;
             default:
@@ -358,38 +357,38 @@ public class ElevatorController : MonoBehaviour
         string text = string.Empty;
         switch( type )
         {
-            case 0: // コムギ
+            case (int)VipType.NORMAL: // コムギ
                 text = LanguageLibrary.GetText( "Elv_Normal" );
                 text = string.Format( text, floorDisp, floorName );
                 break;
-            case 1: // ジュエル
+            case (int)VipType.JEWELER: // ジュエル
                 text = LanguageLibrary.GetText( "Elv_Jewel" );
                 text = string.Format( text, mGetJewel );
                 break;
-            case 2: // 警部
+            case (int)VipType.DOCTOR: // 警部
                 text = LanguageLibrary.GetText( "Elv_Police" );
                 break;
-            case 3: // 卸売り
+            case (int)VipType.CARDBOARD: // 卸売り
                 text = LanguageLibrary.GetText( "Elv_Wholesaler" );
                 text = string.Format( text, floorName, itemName );
                 break;
-            case 4: // 有名人
+            case (int)VipType.CELEBRITY: // 有名人
                 text = LanguageLibrary.GetText( "Elv_Celeb" );
                 text = string.Format( text, floorName, itemName );
                 break;
-            case 5: // 不動産
+            case (int)VipType.REALTOR: // 不動産
                 text = LanguageLibrary.GetText( "Elv_RealEstate" );
                 text = string.Format( text, floorName );
                 break;
-            case 6: // ビル
+            case (int)VipType.WORKCLOTH: // ビル
                 text = LanguageLibrary.GetText( "Elv_Building" );
                 text = string.Format( text, floorDisp );
                 break;
-            case 7: // 魅力
+            case (int)VipType.REVIEWER: // 魅力
                 text = LanguageLibrary.GetText( "Elv_Charisma" );
                 text = string.Format( text, floorName );
                 break;
-            case 8: // 怪盗
+            case (int)VipType.CAT: // 怪盗
                 break;
             default:
                 Debug.LogError( "VipEffect None VipType: " + type );

@@ -63,12 +63,12 @@ public class EntranceController : FloorController
 
         if (slot == null)
         {
-            GameObject resource = Instantiate(Resources.Load("Slot")) as GameObject;
-            if (resource != null)
+            GameObject slotObject = Instantiate(Resources.Load("Slot")) as GameObject;
+            if (slotObject != null)
             {
-                resource.transform.parent = myTransform;
-                resource.transform.localPosition = new Vector3(0.0f, 0.42f, 0.1f);
-                slot = (Slot)resource.GetComponent(typeof(Slot));
+                slotObject.transform.parent = myTransform;
+                slotObject.transform.localPosition = new Vector3(0.0f, 0.42f, 0.1f);
+                slot = (Slot)slotObject.GetComponent(typeof(Slot));
                 slot.Setup(this);
             }
         }
@@ -371,46 +371,46 @@ public class EntranceController : FloorController
     private GameObject CreateVisitor(int type, int floorNo)
     {
         // A target of 0 or below places the visitor at appearancePoint[1] instead of [0].
-        bool isExist = floorNo > 0;
-        GameObject avatarObject = null;
+        bool isRideElevator = floorNo > 0;
+        GameObject visitor = null;
         switch (type)
         {
             case (int)VipType.NORMAL:
-                avatarObject = AvatarManager.CreateAvatar(true, 0);
+                visitor = AvatarManager.CreateAvatar(true, 0);
                 break;
 
             case (int)VipType.JEWELER:
-                avatarObject = AvatarManager.CreateVIP("Jeweler", isExist);
+                visitor = AvatarManager.CreateVIP("Jeweler", isRideElevator);
                 break;
 
             case (int)VipType.DOCTOR:
                 floorNo = -1;   // 無料
-                isExist = true; // 必ずエレベータが呼ばれる
-                avatarObject = AvatarManager.CreateVIP("Doctor", isExist);
+                isRideElevator = true; // 必ずエレベータが呼ばれる
+                visitor = AvatarManager.CreateVIP("Doctor", isRideElevator);
                 break;
 
             case (int)VipType.CARDBOARD:
-                avatarObject = AvatarManager.CreateVIP("Cardboard", isExist);
+                visitor = AvatarManager.CreateVIP("Cardboard", isRideElevator);
                 break;
 
             case (int)VipType.CELEBRITY:
-                avatarObject = AvatarManager.CreateVIP("Celebrity", isExist);
+                visitor = AvatarManager.CreateVIP("Celebrity", isRideElevator);
                 break;
 
             case (int)VipType.REALTOR:
-                avatarObject = AvatarManager.CreateVIP("Realtor", isExist);
+                visitor = AvatarManager.CreateVIP("Realtor", isRideElevator);
                 break;
 
             case (int)VipType.WORKCLOTH:
-                avatarObject = AvatarManager.CreateVIP("WorkCloth", isExist);
+                visitor = AvatarManager.CreateVIP("WorkCloth", isRideElevator);
                 break;
 
             case (int)VipType.REVIEWER:
-                avatarObject = AvatarManager.CreateVIP("Reviewer", isExist);
+                visitor = AvatarManager.CreateVIP("Reviewer", isRideElevator);
                 break;
 
             case (int)VipType.CAT:
-                avatarObject = Instantiate(Resources.Load("AvatarRes/Cat")) as GameObject;
+                visitor = Instantiate(Resources.Load("AvatarRes/Cat")) as GameObject;
                 break;
 
             default:
@@ -419,18 +419,18 @@ public class EntranceController : FloorController
         }
 
         avatarCtrl = null;
-        if (avatarObject != null)
+        if (visitor != null)
         {
-            avatarCtrl = (AvatarController)avatarObject.GetComponent("AvatarController");
+            avatarCtrl = (AvatarController)visitor.GetComponent("AvatarController");
             int waitPositionNo = 0;
-            if (!isExist)
+            if (!isRideElevator)
             {
                 waitPositionNo = 1;
             }
-            avatarObject.transform.position = appearancePoint[waitPositionNo].position;
+            visitor.transform.position = appearancePoint[waitPositionNo].position;
         }
 
-        return avatarObject;
+        return visitor;
     }
 
     /// <summary>

@@ -119,9 +119,7 @@ public class EventManager : MonoBehaviour
     /// <param name="isSave">true: DBに保存する</param>
     private void SetEventStartTime(bool isSave = true)
     {
-        DateTime nowTime = DateTime.Now;
-        int second = GameParameter.Instance.EventLotterySecond;
-        stTime   = nowTime.AddSeconds( second );
+        stTime   = DateTime.Now.AddSeconds( GameParameter.Instance.EventLotterySecond );
         isSetTime = true;
 
         if( isSave )
@@ -140,8 +138,8 @@ public class EventManager : MonoBehaviour
         // With fewer than two floors it returns 1.
         int no         = UnityEngine.Random.Range( 1, floorCount );
 
-        // The same +10 offset is applied to FloorSeq in RestoreEventList.
-        int floor = 10 + no;
+        // The same offset is applied to FloorSeq in RestoreEventList.
+        int floor = FloorManager.FloorOffset + no;
 
         FloorController fc = FloorManager.GetFloorController( floor );
         if( fc != null )
@@ -164,7 +162,7 @@ public class EventManager : MonoBehaviour
         for (int i = 0; i < size; i++)
         {
             // Only saved events whose PlayEvent returns a positive type are counted.
-            FloorController fc = FloorManager.GetFloorController( evdatas[i].FloorSeq + 10 );
+            FloorController fc = FloorManager.GetFloorController( evdatas[i].FloorSeq + FloorManager.FloorOffset );
             if( fc != null )
             {
                 int type = fc.PlayEvent( evdatas[i].ID );

@@ -101,7 +101,7 @@ public class FloorController : MonoBehaviour
 		}
 		TapFloor tap = GetComponent<TapFloor>();
 		if( tap != null ) {
-			tap.SetMainScr( this );
+			tap.SetFloorController( this );
 			tap.SetIndex( Floor );
 			if( !isSetEvent ) {
 				tap.SetEvent();
@@ -273,12 +273,12 @@ public class FloorController : MonoBehaviour
 	// one jewel for every started 10 minutes of delivery left
 	public int CalcQuickDeliveryJewel()
 	{
-		TimeSpan span = GetDeliverlyRemainSpan();
+		TimeSpan span = GetDeliveryRemainSpan();
 		return Mathf.Max( 1, ( int )Math.Ceiling( span.TotalMinutes / 10.0 ) );
 	}
 
 	// time left on the delivery of this floor (one slot delivers at a time)
-	public TimeSpan GetDeliverlyRemainSpan()
+	public TimeSpan GetDeliveryRemainSpan()
 	{
 		CommercialFloorData cfd = Data as CommercialFloorData;
 		if( cfd != null ) {

@@ -669,7 +669,7 @@ public class FloorManager : MonoBehaviour
 	}
 
 	//----------------------------------------------------------
-	// residents and visitors (entrance issue)
+	// residents and visitors
 	//----------------------------------------------------------
 
 	/// <summary>

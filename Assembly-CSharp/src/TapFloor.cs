@@ -4,7 +4,7 @@ public class TapFloor : MonoBehaviour
 {
 	public int Index;
 
-	private FloorController FloorScr;
+	private FloorController floorController;
 
 	private UIButton uiButton;
 
@@ -35,14 +35,14 @@ public class TapFloor : MonoBehaviour
 		}
 
 		if (ptr.evt == POINTER_INFO.INPUT_EVENT.TAP) {
-			// FloorScr must be set with SetMainScr before the first tap.
-			FloorScr.TapFloorButton (Index);
+			// floorController must be set with SetFloorController before the first tap.
+			floorController.TapFloorButton (Index);
 		}
     }
 
-	public void SetMainScr( FloorController _scr)
+	public void SetFloorController( FloorController _floorController)
 	{
-		FloorScr = _scr;
+		floorController = _floorController;
 	}
 
 	public void SetIndex(int _index)

@@ -42,8 +42,8 @@ public class UIAddAvatarListController : UISubController {
 	/// </summary>
 	public int maxPerPage = 10;		// 1ページの最大アバター数
 	public AudioClip tapSE;
-	private Dictionary<int, string> facebookFriendIndexWithIdList;
-	private Dictionary<int, string> twitterFriendIndexWithIdList;
+	private Dictionary<int, string> facebookIdByIndex;
+	private Dictionary<int, string> twitterIdByIndex;
 
 	/// <summary>
 	/// Only the first instance to wake is kept; later ones leave Instance unchanged.
@@ -245,11 +245,11 @@ public class UIAddAvatarListController : UISubController {
 		if (this.twitterAvatarList != null) {
 			this.twitterAvatarList.Clear();
 		}
-		if (this.facebookFriendIndexWithIdList != null) {
-			this.facebookFriendIndexWithIdList.Clear();
+		if (this.facebookIdByIndex != null) {
+			this.facebookIdByIndex.Clear();
 		}
-		if (this.twitterFriendIndexWithIdList != null) {
-			this.twitterFriendIndexWithIdList.Clear();
+		if (this.twitterIdByIndex != null) {
+			this.twitterIdByIndex.Clear();
 		}
 	}
 
@@ -261,18 +261,18 @@ public class UIAddAvatarListController : UISubController {
 		//  (大きなエラー対策)
 		//  GoESNSシステムが通信に失敗してフレンドリストが消えているので
 		//  復元する
-		BriterenSNSConst.ResoreSNSFriends();
+		BriterenSNSConst.RestoreSNSFriends();
 		loginButton.Hide(true);
 		
 		// i is the key into the id map and must match each friend's position in its avatar list,
-		// so tempList[i] and the map agree.
+		// so shownList[i] and the map agree.
 		int i = 0;
 		ResetLists();
 		
 		this.facebookAvatarList = new List<FriendTowerData>();
 		this.twitterAvatarList = new List<FriendTowerData>();
-		facebookFriendIndexWithIdList = new Dictionary<int, string>();
-		twitterFriendIndexWithIdList = new Dictionary<int, string>();
+		facebookIdByIndex = new Dictionary<int, string>();
+		twitterIdByIndex = new Dictionary<int, string>();
 		// Order follows the key order of the shared friend table; a changed order moves friends
 		// between pages.
 		foreach (string facebookId in BriterenSNSConst.FacebookFriends.Keys) {
@@ -280,7 +280,7 @@ public class UIAddAvatarListController : UISubController {
 			data.FacebookId = facebookId;
 			data.FacebookName = BriterenSNSConst.FacebookFriends[facebookId];
 			this.facebookAvatarList.Add(data);
-			this.facebookFriendIndexWithIdList.Add(i, facebookId);
+			this.facebookIdByIndex.Add(i, facebookId);
 			i++;
 		}
 
@@ -290,7 +290,7 @@ public class UIAddAvatarListController : UISubController {
 			data.TwitterId = twitterId;
 			data.TwitterName = BriterenSNSConst.TwitterFollowers[twitterId];
 			this.twitterAvatarList.Add(data);
-			this.twitterFriendIndexWithIdList.Add(i, twitterId);
+			this.twitterIdByIndex.Add(i, twitterId);
 			
 			i++;
 		}
@@ -346,7 +346,7 @@ public class UIAddAvatarListController : UISubController {
 		}
 		HidePageButton(true);
 		this.uiScrollList.ClearList(true);
-		List<FriendTowerData> tempList = null;
+		List<FriendTowerData> shownList = null;
 		
 		// 何ページ目を表示するかによって表示の範囲を決める
 		int firstElementIndex = this.curPage * this.maxPerPage;
@@ -354,16 +354,16 @@ public class UIAddAvatarListController : UISubController {
 		// added.
 		int lastElementIndex = firstElementIndex + this.maxPerPage;
 		if (this.isFacebookShown) {
-			tempList = this.facebookAvatarList;
-			if (tempList != null) {
+			shownList = this.facebookAvatarList;
+			if (shownList != null) {
 				if (lastElementIndex > this.facebookAvatarList.Count) {
 					lastElementIndex = this.facebookAvatarList.Count;
 				}
 			}
 		}
 		else {
-			tempList = this.twitterAvatarList;
-			if (tempList != null) {
+			shownList = this.twitterAvatarList;
+			if (shownList != null) {
 				if (lastElementIndex > this.twitterAvatarList.Count) {
 					lastElementIndex = this.twitterAvatarList.Count;
 				}
@@ -380,7 +380,7 @@ public class UIAddAvatarListController : UISubController {
 			friendTower.transform.Find("Thumbnail").GetComponent<MeshRenderer>().material.color = Color.black;
 			FriendTowerController friendTowerCtrl = friendTower.GetComponent<FriendTowerController>();
 			if (friendTowerCtrl != null) {
-				friendTowerCtrl.SettingAvatar(i, tempList[i], this);
+				friendTowerCtrl.SettingAvatar(i, shownList[i], this);
 			}
 			friendTowerControllerList.Add(friendTowerCtrl);
 			
@@ -448,10 +448,10 @@ public class UIAddAvatarListController : UISubController {
 		for(int i = firstElementIndex; i < lastElementIndex; i++){
 			FriendTowerController friendTowerCtrl = friendTowerControllerList[controllerIndex];
 			if (this.isFacebookShown) {
-				yield return StartCoroutine(friendTowerCtrl.SettingAvatarThumbnail(i, tempList[i].FacebookId));
+				yield return StartCoroutine(friendTowerCtrl.SettingAvatarThumbnail(i, shownList[i].FacebookId));
 			}
 			else {
-				yield return StartCoroutine(friendTowerCtrl.SettingAvatarThumbnail(i, tempList[i].TwitterId));
+				yield return StartCoroutine(friendTowerCtrl.SettingAvatarThumbnail(i, shownList[i].TwitterId));
 			}
 			
 			controllerIndex++;
@@ -469,7 +469,7 @@ public class UIAddAvatarListController : UISubController {
 	private void twitterAdd(int index) {
 		// index must be a key added in CreateAvatarList; the Dictionary indexer throws for any
 		// other value.
-		string id = twitterFriendIndexWithIdList[index];
+		string id = twitterIdByIndex[index];
 		if (string.IsNullOrEmpty(id)) {
 			insertingAvatar = false;
 			return;
@@ -520,7 +520,7 @@ public class UIAddAvatarListController : UISubController {
 	/// Same rules as twitterAdd, using the Facebook map, session and friend count.
 	/// </summary>
 	private void facebookAdd(int index) {
-		string id = facebookFriendIndexWithIdList[index];
+		string id = facebookIdByIndex[index];
 		if (string.IsNullOrEmpty(id)) {
 			insertingAvatar = false;
 			return;

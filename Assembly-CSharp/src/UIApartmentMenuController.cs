@@ -85,7 +85,7 @@ public class UIApartmentMenuController : UISubController {
 	/// 初期化.
 	/// </summary>
 	public override void Init() {
-		mFloor = (int)UIController.Instance.CurrentID;
+		mFloor = UIController.Instance.CurrentID;
 		FloorData fd = FloorManager.GetFloorData(mFloor);
 		// The explicit cast throws if the floor is not residential; rfd is null only when there is
 		// no floor data.

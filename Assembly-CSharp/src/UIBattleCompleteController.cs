@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections.Generic;
 
 public class UIBattleCompleteController : UISubController
 {
@@ -8,8 +7,6 @@ public class UIBattleCompleteController : UISubController
 	public UIAvatar loverAvatar;
 
 	public AudioClip seGetLover;
-
-	static Dictionary<string, int> gg;
 
 	public override void Init()
 	{

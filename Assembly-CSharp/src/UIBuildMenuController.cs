@@ -71,7 +71,7 @@ public class UIBuildMenuController : UISubController
 			}
 		}
 
-        int aptPar = 0;
+        int apartmentCount = 0;
         int totalIndustry = 0;
 
 		markObject = null;
@@ -107,9 +107,9 @@ public class UIBuildMenuController : UISubController
 
                 // Industry type 0 is residential. Its count is assigned rather than summed, so
                 // only the last type-0 button counts.
-                if (button.IndustryType == 0)
+                if (button.IndustryType == (int)FloorData.EIndustryType.eResidential)
                 {
-                    aptPar = button.BuildCount;
+                    apartmentCount = button.BuildCount;
                 }
                 else
                 {
@@ -123,7 +123,7 @@ public class UIBuildMenuController : UISubController
             // Warns when business floors exceed 5/3 of residential floors, or when there is no
             // residential floor. With 3 residential floors, 5 business floors pass (15 > 15 is
             // false) but 6 trigger it (18 > 15).
-            if ((totalIndustry * 3 > aptPar * 5) || (aptPar == 0))
+            if ((totalIndustry * 3 > apartmentCount * 5) || (apartmentCount == 0))
             {
                 alertSprite.Hide(false);
             }
@@ -143,14 +143,14 @@ public class UIBuildMenuController : UISubController
 		// Rank is read before building so a rank-up can be detected by comparing afterwards.
 		int preRank = GenerateFloorLibrary.GetTowerRank(FloorManager.FloorCount);
 
-		bool bRet = false;
+		bool isBuilt = false;
 		if (mFloor == 0) {
-			bRet = FloorManager.Instance.BuildFloor(industryType);
+			isBuilt = FloorManager.Instance.BuildFloor(industryType);
 		} else {
-			bRet = FloorManager.Instance.ReBuildFloor(mFloor, industryType);
+			isBuilt = FloorManager.Instance.ReBuildFloor(mFloor, industryType);
 		}
 
-		if (bRet == true) {
+		if (isBuilt == true) {
 			if (TutorialManager.Instance.IsCurrentHelp("t_ApartmentB") == true) {
 				TutorialManager.Instance.EndTutorial();
 			}

@@ -32,19 +32,19 @@ public class UIClerkMenuController : UISubController
 			int nextValue = 0;
 			// Any type other than 1..4 sorts by Food, as SetupButton toggles Food for it.
 			switch (industryType) {
-				case 1:
+				case (int)FloorData.EIndustryType.eFood:
 					preValue = preAD.Food;
 					nextValue = nextAD.Food;
 					break;
-				case 2:
+				case (int)FloorData.EIndustryType.eEntertainment:
 					preValue = preAD.Entertainment;
 					nextValue = nextAD.Entertainment;
 					break;
-				case 3:
+				case (int)FloorData.EIndustryType.eService:
 					preValue = preAD.Service;
 					nextValue = nextAD.Service;
 					break;
-				case 4:
+				case (int)FloorData.EIndustryType.eRetail:
 					preValue = preAD.Retail;
 					nextValue = nextAD.Retail;
 					break;
@@ -111,10 +111,10 @@ public class UIClerkMenuController : UISubController
 				int state = 0;
 				switch (industryType)
 				{
-				case 1: if (button.name == "Food") { state = 1; } break;
-				case 2: if (button.name == "Entertainment") { state = 1; } break;
-				case 3: if (button.name == "Service") { state = 1; } break;
-				case 4: if (button.name == "Retail") { state = 1; } break;
+				case (int)FloorData.EIndustryType.eFood: if (button.name == "Food") { state = 1; } break;
+				case (int)FloorData.EIndustryType.eEntertainment: if (button.name == "Entertainment") { state = 1; } break;
+				case (int)FloorData.EIndustryType.eService: if (button.name == "Service") { state = 1; } break;
+				case (int)FloorData.EIndustryType.eRetail: if (button.name == "Retail") { state = 1; } break;
 				default: if (button.name == "Food") { state = 1; } break;
 				}
 				button.SetToggleState(state);
@@ -136,7 +136,7 @@ public class UIClerkMenuController : UISubController
 		mFloor = UIController.Instance.CurrentID;
 
 		// Falls back to Food when the floor has no data.
-		int industryType = 1;
+		int industryType = (int)FloorData.EIndustryType.eFood;
 		FloorData data = FloorManager.GetFloorData(mFloor);
 		if (data != null) {
 			industryType = data.IndustryType;
@@ -251,7 +251,7 @@ public class UIClerkMenuController : UISubController
 
 	void SortEntertainment()
 	{
-		comparer.industryType = 2;
+		comparer.industryType = (int)FloorData.EIndustryType.eEntertainment;
 		mDataList.Sort(comparer);
 		// Clearing stops any running build before a new one starts, so two builds never mix items.
 		ClearList();
@@ -261,7 +261,7 @@ public class UIClerkMenuController : UISubController
 
 	void SortFood()
 	{
-		comparer.industryType = 1;
+		comparer.industryType = (int)FloorData.EIndustryType.eFood;
 		mDataList.Sort(comparer);
 		ClearList();
 		StartCoroutine("MakeList");
@@ -270,7 +270,7 @@ public class UIClerkMenuController : UISubController
 
 	void SortService()
 	{
-		comparer.industryType = 3;
+		comparer.industryType = (int)FloorData.EIndustryType.eService;
 		mDataList.Sort(comparer);
 		ClearList();
 		StartCoroutine("MakeList");
@@ -279,7 +279,7 @@ public class UIClerkMenuController : UISubController
 
 	void SortRetail()
 	{
-		comparer.industryType = 4;
+		comparer.industryType = (int)FloorData.EIndustryType.eRetail;
 		mDataList.Sort(comparer);
 		ClearList();
 		StartCoroutine("MakeList");

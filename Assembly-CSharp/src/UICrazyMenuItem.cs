@@ -7,16 +7,16 @@ using System.Collections;
 /// </summary>
 public class UICrazyMenuItem : MonoBehaviour {
 	public SpriteText missionName;
-	public tk2dSprite[] cmList = new tk2dSprite[4];
-	public UICustomButton[] btnList = new UICustomButton[4];
+	public tk2dSprite[] cmList = new tk2dSprite[RivalTowerData.cm_num];
+	public UICustomButton[] btnList = new UICustomButton[RivalTowerData.cm_num];
 	public AudioClip seButton;
 	
 	private RivalTowerData missionData;
 	private UICmListMenuController ctrl;
 	private UIScrollList uiScrollList;
 	private int mIndex;
-	private bool[] isGet = new bool[4];
-	private int[] floors = new int[4];
+	private bool[] isGet = new bool[RivalTowerData.cm_num];
+	private int[] floors = new int[RivalTowerData.cm_num];
 	
 	private void Awake() {
 		SetupButton("TapCrazyMenu");
@@ -27,7 +27,7 @@ public class UICrazyMenuItem : MonoBehaviour {
 		foreach(UICustomButton button in btnList) {
 			if(button != null) {
 				button.CustomSetup(i, this, coroutine);
-				button.CustomSetSclollList(uiScrollList);
+				button.CustomSetScrollList(uiScrollList);
 			}
 			i++;
 		}
@@ -37,7 +37,7 @@ public class UICrazyMenuItem : MonoBehaviour {
 		UICustomButton button = btnList[index];
 		if(button != null) {
 			button.CustomSetup(index, this, coroutine);
-			button.CustomSetSclollList(uiScrollList);
+			button.CustomSetScrollList(uiScrollList);
 		}
 	}
 	
@@ -46,14 +46,14 @@ public class UICrazyMenuItem : MonoBehaviour {
 	/// when data is null.
 	/// </summary>
 	public int Setup(int index, RivalTowerData data, UICmListMenuController _ctrl
-		, UIScrollList _uiSclorrList) {
+		, UIScrollList _uiScrollList) {
 		if(data == null) {
 			Debug.LogWarning("Missing RivalTowerData");
 			return 0;
 		}
 		mIndex = index;
 		ctrl = _ctrl;
-		uiScrollList = _uiSclorrList;
+		uiScrollList = _uiScrollList;
 		missionData = data;
 		return UpdateCrazyMenu();
 	}

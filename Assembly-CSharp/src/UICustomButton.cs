@@ -19,7 +19,7 @@ public class UICustomButton : UIButton
 		methodToInvoke = "CustomTap";
 	}
 
-	public void CustomSetSclollList( UIScrollList list )
+	public void CustomSetScrollList( UIScrollList list )
 	{
 		scrollList = list;
 	}

@@ -43,8 +43,8 @@ public class UIDressupPartsController : UISubController {
 				
 				if(data != null && data.Price >= 0) {
 					GameObject obj = Instantiate(Resources.Load("UIRes/PartsItem")) as GameObject;
-					UIPartsItem uiPtsItem = obj.GetComponent<UIPartsItem>();
-					uiPtsItem.Setup(no, data.Id, this, srcAvatar);
+					UIPartsItem partsItem = obj.GetComponent<UIPartsItem>();
+					partsItem.Setup(no, data.Id, this, srcAvatar);
 				
 					partsList.AddItem(obj);
 					no++;
@@ -78,9 +78,9 @@ public class UIDressupPartsController : UISubController {
 	
 	public override void Reset() {
 		if(partsList.SelectedItem != null) {
-			UIListButton temp = (UIListButton)partsList.SelectedItem;
-			UIPartsItem uiPtsItem = temp.GetComponent<UIPartsItem>();
-			uiPtsItem.ReSetup();
+			UIListButton selectedButton = (UIListButton)partsList.SelectedItem;
+			UIPartsItem partsItem = selectedButton.GetComponent<UIPartsItem>();
+			partsItem.ReSetup();
 		}
 	}
 	
@@ -94,9 +94,9 @@ public class UIDressupPartsController : UISubController {
 		partsList.SetSelectedItem(index);
 
 		if(partsList.SelectedItem != null) {
-			UIListButton temp = (UIListButton)partsList.SelectedItem;
-			UIPartsItem uiPtsItem = temp.GetComponent<UIPartsItem>();
-			this.partsData = uiPtsItem.PartsData;
+			UIListButton selectedButton = (UIListButton)partsList.SelectedItem;
+			UIPartsItem partsItem = selectedButton.GetComponent<UIPartsItem>();
+			this.partsData = partsItem.PartsData;
 			Fitting(this.partsData);
 		}
 		yield return null;
@@ -136,9 +136,9 @@ public class UIDressupPartsController : UISubController {
 	public IEnumerator Buying(int index) {
 		partsList.SetSelectedItem(index);
 		if(partsList.SelectedItem != null) {
-			UIListButton temp = (UIListButton)partsList.SelectedItem;
-			UIPartsItem uiPtsItem = temp.GetComponent<UIPartsItem>();
-			this.partsData = uiPtsItem.PartsData;
+			UIListButton selectedButton = (UIListButton)partsList.SelectedItem;
+			UIPartsItem partsItem = selectedButton.GetComponent<UIPartsItem>();
+			this.partsData = partsItem.PartsData;
 			if(this.partsData != null) {
 				PopUpData data = PopUpLibrary.GetData("BuyAvatar");
 				if(data != null) {

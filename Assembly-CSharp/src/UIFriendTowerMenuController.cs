@@ -22,7 +22,7 @@ public class UIFriendTowerMenuController : UISubController
 
     public override void Init()
 	{
-		((SpriteText)gameObject.transform.Find("Base/Title/TitleLabel").GetComponent<SpriteText>()).Text = LanguageLibrary.GetText("MmFriend");
+		gameObject.transform.Find("Base/Title/TitleLabel").GetComponent<SpriteText>().Text = LanguageLibrary.GetText("MmFriend");
 		GameObject.Find("Base/Button/NextButton").GetComponent<UIButton>().Hide(false);
 
 		// Without a list, the screen is left unwired: no fetch runs, and the buttons and camera
@@ -96,8 +96,8 @@ public class UIFriendTowerMenuController : UISubController
             userGuid = CrazyTowerDatabaseHelper.Instance.SelectGUID();
         }
 
-        string friend_list = URLs.friend_list_url + userGuid;
-		WWW request = new WWW(friend_list);
+        string friend_list_url_with_id = URLs.friend_list_url + userGuid;
+		WWW request = new WWW(friend_list_url_with_id);
         yield return request;
         if (request.error != null)
         {
@@ -470,28 +470,28 @@ public class UIFriendTowerMenuController : UISubController
         yield return request;
 
         // -1 is the default so that a long reply counts as a save file.
-        var jsonText = -1;
+        var replyStatus = -1;
         if (request.error == null)
         {
             // Replies shorter than MaxTextSize (100 bytes) are treated as possible status JSON.
-            // Longer ones skip the parse, so jsonText stays -1 and they go to the save-file
+            // Longer ones skip the parse, so replyStatus stays -1 and they go to the save-file
             // download. For example, a 5000-byte reply is downloaded directly.
             if (request.size < MaxTextSize)
             {
-                jsonText = SaveFileManager.Instance.TryToParseJson(request.text);
+                replyStatus = SaveFileManager.Instance.TryToParseJson(request.text);
             }
             // TryToParseJson results: 0 means the app version is outdated, 1 means the account is
             // blocked, and -1 means the reply was not a status. Any other value is reported as a
             // network error.
-            if (jsonText == 0)
+            if (replyStatus == 0)
             {
                 DisplayVersionError();
             }
-            else if (jsonText == 1)
+            else if (replyStatus == 1)
             {
                 DisplayBadClientError();
             }
-            else if (jsonText == -1)
+            else if (replyStatus == -1)
             {
                 SaveFileManager.Instance.DownloadFriendSaveFile(request);
             }

@@ -123,7 +123,7 @@ public class UIStoreItemMenu : MonoBehaviour, IPopUpListener
 		// The crazy-menu slot counts as staffed when any of slots 0 to 2 has a clerk. avatarId and
 		// mAvatarData still come from this slot's own index.
 		if( isCrazyMenu ) {
-			for( int i = 0; i < 3; i++ ) {
+			for( int i = 0; i < CommercialFloorData.ItemMax - 1; i++ ) {
 				if( cfd.IsSetClerk( i ) ) {
 					isSetClerk = true;
 					break;
@@ -313,9 +313,9 @@ public class UIStoreItemMenu : MonoBehaviour, IPopUpListener
 			data = PopUpLibrary.GetData( "QuickSaleJewel" );
 		}
 		if( data != null ) {
-			string message = LanguageLibrary.GetText( data.Title );
-			string text = string.Format( LanguageLibrary.GetText( data.Text ), needQuickJewel );
-			popup = UIController.Instance.CallPopUp( message, text, data.Icon, this, true, ( int ) EPopUp.eQuickJewel );
+			string title = LanguageLibrary.GetText( data.Title );
+			string message = string.Format( LanguageLibrary.GetText( data.Text ), needQuickJewel );
+			popup = UIController.Instance.CallPopUp( title, message, data.Icon, this, true, ( int ) EPopUp.eQuickJewel );
 		}
 	}
 	
@@ -335,29 +335,29 @@ public class UIStoreItemMenu : MonoBehaviour, IPopUpListener
 		// 一度下をすべて消す
 		if( isSetClerk ) {
 			if( isCrazyMenu ) {
-				bool isChanged = true;
+				bool isPriceHidden = true;
 				if( isOpenCrazyMenu ) {
-					isChanged = false;
+					isPriceHidden = false;
 				}
 				foreach( var item in priceIcons ) {
 					if( item != null ) {
-						item.Hide( isChanged );
+						item.Hide( isPriceHidden );
 					}
 				}
 			}
 			else {
 				// Only non-null icons are counted. Icons at positions up to mIndex stay visible,
 				// so slot 1 shows icons 0 and 1 and hides the rest.
-				int cnt = 0;
+				int iconIndex = 0;
 				foreach( var item in priceIcons ) {
 					if( item != null ) {
-						if( cnt > mIndex ) {
+						if( iconIndex > mIndex ) {
 							item.Hide( true );
 						}
 						else {
 							item.Hide( false );
 						}
-						++cnt;
+						++iconIndex;
 					}
 				}
 			}
@@ -519,7 +519,7 @@ public class UIStoreItemMenu : MonoBehaviour, IPopUpListener
 			// Starting a delivery is blocked while any other slot is delivering or waiting to
 			// start selling. The button is darkened and its callback is cleared.
 			bool isOtherLock = false;
-			for( int i = 0; i < 4; ++i ) {
+			for( int i = 0; i < CommercialFloorData.ItemMax; ++i ) {
 				if( i != mIndex ) {
 					if( cfd.IsDelivering( i ) || cfd.IsFinishDelivering( i ) ) {
 						isOtherLock = true;
@@ -677,7 +677,7 @@ public class UIStoreItemMenu : MonoBehaviour, IPopUpListener
 				// ストック中の場合、残り時間をセットする
 				// 時間で管理していない。0になったとき、強制的にチェックしている。
 				// 残り時間を秒単位でだして、毎フレーム計算するとおかしくなる
-				System.TimeSpan span = mFloorCtrl.GetDeliverlyRemainSpan();
+				System.TimeSpan span = mFloorCtrl.GetDeliveryRemainSpan();
 				// Only the Hours, Minutes and Seconds parts are used and days are not shown, so a
 				// span of 1 day 2 h 5 min 9 s reads "02:05:09".
 				text = string.Format( "{0:D2}:", span.Hours );

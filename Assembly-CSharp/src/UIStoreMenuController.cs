@@ -10,7 +10,7 @@ public class UIStoreMenuController : UISubController
 	public SpriteText storeName;
 	public SpriteText discountRate;
 	public UIUpgradeButton upgradeButton;
-	public UIStoreItemMenu[] uiStoreItemMenus = new UIStoreItemMenu[ 4 ];
+	public UIStoreItemMenu[] uiStoreItemMenus = new UIStoreItemMenu[ CommercialFloorData.ItemMax ];
 	public UIButton delButton;
 	public UIButton dopingButton;
 	public UIButton moveFloorButton;
@@ -99,15 +99,15 @@ public class UIStoreMenuController : UISubController
 		}
 		
 		// 四体
-		int num = 0;
+		int index = 0;
 		foreach( var item in uiStoreItemMenus ) {
 			if( item != null ) {
-				item.StartMenu( this, mFloor, num, rate );
+				item.StartMenu( this, mFloor, index, rate );
 				if( markObject == null ) {
 					markObject = item.gameObject;
 				}
 			}
-			++num;
+			++index;
 		}
 		
 		// アップグレードボタン

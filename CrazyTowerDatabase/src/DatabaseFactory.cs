@@ -10,8 +10,8 @@ namespace CrazyTowerDatabase
     /// </summary>
     public class DatabaseFactory
     {
-        public static string siaoqodbPath;
-        public static string siaoqodbPathFriend;
+        public static string siaqodbPath;
+        public static string siaqodbPathFriend;
         static Siaqodb instance;
         static Siaqodb friendInstance;
 
@@ -21,14 +21,14 @@ namespace CrazyTowerDatabase
             if (instance == null)
             {
                 SiaqodbConfigurator.SetLicense("YOUR_SIAQODB_LICENSE_KEY");
-                siaoqodbPath = Application.persistentDataPath + "/Database/";
-                if (!Directory.Exists(siaoqodbPath))
+                siaqodbPath = Application.persistentDataPath + "/Database/";
+                if (!Directory.Exists(siaqodbPath))
                 {
-                    Directory.CreateDirectory(siaoqodbPath);
+                    Directory.CreateDirectory(siaqodbPath);
                 }
                 // The folder is created first so the database always opens on an existing
                 // directory.
-                instance = new Siaqodb(siaoqodbPath);
+                instance = new Siaqodb(siaqodbPath);
 
             }
             return instance;
@@ -43,12 +43,12 @@ namespace CrazyTowerDatabase
             if (friendInstance == null)
             {
                 SiaqodbConfigurator.SetLicense("YOUR_SIAQODB_LICENSE_KEY");
-                siaoqodbPathFriend = Application.persistentDataPath + "/DatabaseTemp/";
-                if (!Directory.Exists(siaoqodbPathFriend))
+                siaqodbPathFriend = Application.persistentDataPath + "/DatabaseTemp/";
+                if (!Directory.Exists(siaqodbPathFriend))
                 {
-                    Directory.CreateDirectory(siaoqodbPathFriend);
+                    Directory.CreateDirectory(siaqodbPathFriend);
                 }
-                friendInstance = new Siaqodb(siaoqodbPathFriend);
+                friendInstance = new Siaqodb(siaqodbPathFriend);
 
             }
             return friendInstance;
