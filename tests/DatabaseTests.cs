@@ -48,7 +48,7 @@ public class DatabaseTests
 		AvatarEntityManager.SaveEntityWithoutCommit( noId );
 
 		Assert.Equal( new[] { "a1", "a2", "a3" }, Ids( AvatarEntityManager.GetEntities() ) );
-		Assert.Equal( 4, AvatarEntityManager.GetEntitiesCount().Count );
+		Assert.Equal( 4, AvatarEntityManager.GetAvatarNameIds().Count );
 		Assert.Equal( 4, AvatarEntityManager.GetUniqueIdList().Distinct().Count() );
 		AvatarEntity back = AvatarEntityManager.GetEntity( "a1" );
 		Assert.Equal( a.OID, back.OID );
@@ -61,7 +61,7 @@ public class DatabaseTests
 		// Saving a stored avatar again replaces it (same OID).
 		back.food = 42;
 		AvatarEntityManager.SaveEntity( back );
-		Assert.Equal( 4, AvatarEntityManager.GetEntitiesCount().Count );
+		Assert.Equal( 4, AvatarEntityManager.GetAvatarNameIds().Count );
 		Assert.Equal( 42, AvatarEntityManager.GetEntity( "a1" ).food );
 	}
 
@@ -112,7 +112,7 @@ public class DatabaseTests
 		AvatarEntity n = Avatar( "n", 1, 4 ); n.twitter_id = null;
 		AvatarEntityManager.SaveEntities( new List<AvatarEntity> { t, f, n } );
 
-		Assert.Equal( new[] { "t" }, AvatarEntityManager.GetJoblessCount().ToArray() );
+		Assert.Equal( new[] { "t" }, AvatarEntityManager.GetJoblessAvatarNameIds().ToArray() );
 		Assert.Equal( new[] { "t" }, Ids( AvatarEntityManager.GetBattleMember() ) );
 		// Only empty ids are left out: a null id stays in the list.
 		Assert.Equal( new[] { "tw1", null }, AvatarEntityManager.GetTwitterIdList().ToArray() );

@@ -238,6 +238,6 @@ public class EntranceTests
 
 		EntranceScene.Drag( 6000f, 30 );
 		Host.Run( 2f );
-		Assert.Equal( InputManipulation.MoveCameraLoweY, camera.position.y, 3 );
+		Assert.Equal( InputManipulation.MoveCameraLowerY, camera.position.y, 3 );
 	}
 }

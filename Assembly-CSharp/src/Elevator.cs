@@ -204,11 +204,11 @@ public class Elevator : MonoBehaviour
         {
             Vector3 cameraPos = cameraTransform.localPosition;
             cameraPos.y -= distance;
-            if (cameraPos.y < InputManipulation.MoveCameraLoweY)
+            if (cameraPos.y < InputManipulation.MoveCameraLowerY)
             {
                 // Going down, reaching the lower camera bound clamps the camera and stops it
                 // following for the rest of the trip.
-                cameraPos.y   = InputManipulation.MoveCameraLoweY;
+                cameraPos.y   = InputManipulation.MoveCameraLowerY;
                 isFocusCamera = false;
             }
             cameraTransform.localPosition = cameraPos;
@@ -235,10 +235,10 @@ public class Elevator : MonoBehaviour
             isFocusCamera = true;
 
             float posY = mTransform.localPosition.y;
-            // Clamps the camera into the range from MoveCameraLoweY to MoveCameraHigherY.
-            if (posY < InputManipulation.MoveCameraLoweY)
+            // Clamps the camera into the range from MoveCameraLowerY to MoveCameraHigherY.
+            if (posY < InputManipulation.MoveCameraLowerY)
             {
-                posY = InputManipulation.MoveCameraLoweY;
+                posY = InputManipulation.MoveCameraLowerY;
             }
             else if (posY > InputManipulation.MoveCameraHigherY)
             {

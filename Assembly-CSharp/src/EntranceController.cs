@@ -449,7 +449,7 @@ public class EntranceController : FloorController
         InfMobileInputManager.Instance.Disable();
 
         // β024 カメラを下に移動
-        float targetY = InputManipulation.MoveCameraLoweY;
+        float targetY = InputManipulation.MoveCameraLowerY;
         float yVelocity = 0.0f;
         Transform trans = Camera.main.transform;
         if (trans != null)

@@ -29,11 +29,11 @@ public class InputManipulation : MonoBehaviour, InfMobileInputInterface
     private bool isTouchUpper = false; // 慣性中なら端で戻らない
     private bool isCameraLower = false;
 
-    private int nPrefloor; // 4月後更新
+    private int prevFloorCount; // 4月後更新
 
     // 慣性カメラ速度制限
     private static readonly float yScrollMax = 90f;
-    private static readonly float yScrollBreakCoeff = 10f;
+    private static readonly float yScrollBrakeCoeff = 10f;
     public double cameraSensitivity = 0.01;
      // 初期カメラ位置
     private Vector3 initPos = new Vector3(0.0f, 0.7f, -10.0f);
@@ -93,7 +93,7 @@ public class InputManipulation : MonoBehaviour, InfMobileInputInterface
     /// <summary>
     /// 下限座標Y static
     /// </summary>
-    public static float MoveCameraLoweY
+    public static float MoveCameraLowerY
     {
         get
         {
@@ -194,7 +194,7 @@ public class InputManipulation : MonoBehaviour, InfMobileInputInterface
         internalDecel = 0.0f;
         this.maxY = FloorManager.MaxFloorPosition();
         this.higherY = this.maxY - higherOffsetY;
-        nPrefloor = FloorManager.FloorCount; // 4月加筆分
+        prevFloorCount = FloorManager.FloorCount; // 4月加筆分
         InitAndroidDisplayDeviceInfo(); // スクロールの感度変更対応
     }
 
@@ -222,11 +222,11 @@ public class InputManipulation : MonoBehaviour, InfMobileInputInterface
         }
 
 
-        if (nPrefloor != FloorManager.FloorCount) // 最大座標到達
+        if (prevFloorCount != FloorManager.FloorCount) // 最大座標到達
         {
             this.maxY = FloorManager.MaxFloorPosition();
             this.higherY = this.maxY - higherOffsetY;
-            nPrefloor = FloorManager.FloorCount;
+            prevFloorCount = FloorManager.FloorCount;
         }
 
         Vector3 cameraPos = transformCamera.position;
@@ -240,9 +240,9 @@ public class InputManipulation : MonoBehaviour, InfMobileInputInterface
                 if (cameraPos.y > lowerY) // ロワーY定数(基準カメラポジ)
                 {
                     float decel = this.yDiff / 150.0f; // 4月後変更
-                    if (nPrefloor < 13)
+                    if (prevFloorCount < 13)
                     {
-                        decel = this.yDiff / (nPrefloor * 10); // 13以下は慣性を弱める
+                        decel = this.yDiff / (prevFloorCount * 10); // 13以下は慣性を弱める
                     }
 
                     if (decel < 0.0f)
@@ -250,7 +250,7 @@ public class InputManipulation : MonoBehaviour, InfMobileInputInterface
                         decel = 0.0f;
                     }
 
-                    this.internalDecel = decel * yScrollBreakCoeff;
+                    this.internalDecel = decel * yScrollBrakeCoeff;
                     if (this.internalDecel < 0.0f)
                     {
                         this.internalDecel = 0.0f;
@@ -271,9 +271,9 @@ public class InputManipulation : MonoBehaviour, InfMobileInputInterface
             else if (this.yDiff < 0)
             {
                 float decel = this.yDiff / 150.0f;
-                if (nPrefloor < 13)
+                if (prevFloorCount < 13)
                 {
-                    decel = this.yDiff / (nPrefloor * 10); // 13以下は慣性を弱める
+                    decel = this.yDiff / (prevFloorCount * 10); // 13以下は慣性を弱める
                 }
 
                 if (decel > 0.0f)
@@ -281,7 +281,7 @@ public class InputManipulation : MonoBehaviour, InfMobileInputInterface
                     decel = 0.0f;
                 }
 
-                this.internalDecel = decel * yScrollBreakCoeff;
+                this.internalDecel = decel * yScrollBrakeCoeff;
                 this.yDiff = this.yDiff - this.internalDecel;
 
                 if ((this.yDiff / 200.0f) > -0.001f || cameraPos.y > higherY)
@@ -323,9 +323,9 @@ public class InputManipulation : MonoBehaviour, InfMobileInputInterface
             if (isCameraLower)
             {
                 float compulsionY = cameraPos.y;
-                float minchookY = 0.01f; // ちょっと足らない分を補填
+                float snapMarginY = 0.01f; // ちょっと足らない分を補填
 
-                if (compulsionY + minchookY >= lowerY)
+                if (compulsionY + snapMarginY >= lowerY)
                 {
                     transformCamera.position = defaultCameraPosition;
                     isCameraLower = false;
@@ -339,9 +339,9 @@ public class InputManipulation : MonoBehaviour, InfMobileInputInterface
             }
             else if (isCameraUpper)
             {
-                float minchookY = 0.01f; // ちょっと足らない分を補填
+                float snapMarginY = 0.01f; // ちょっと足らない分を補填
 
-                if (cameraPos.y - minchookY <= higherY)
+                if (cameraPos.y - snapMarginY <= higherY)
                 {
                     cameraPos.y = higherY;
                     transformCamera.position = cameraPos;

@@ -279,15 +279,15 @@ public class SaveFileManager : MonoBehaviour
                 ZipEntry entry = new ZipEntry(Path.GetFileName(f));
                 entry.DateTime = DateTime.Now;
                 stream.PutNextEntry(entry);
-                FileInfo info2 = new FileInfo(cloneFile);
+                FileInfo oldCloneInfo = new FileInfo(cloneFile);
                 // A clone left from an earlier run is removed first, since File.Copy does not
                 // overwrite.
-                if (info2.Exists && ((info2.Attributes & FileAttributes.ReadOnly) == FileAttributes.ReadOnly))
+                if (oldCloneInfo.Exists && ((oldCloneInfo.Attributes & FileAttributes.ReadOnly) == FileAttributes.ReadOnly))
                 {
-                    info2.Attributes = FileAttributes.Normal;
+                    oldCloneInfo.Attributes = FileAttributes.Normal;
                 }
 
-                info2.Delete();
+                oldCloneInfo.Delete();
 
                 // エンティティが格納されているデータベースファイルを、本体からコピーしてファイル名を修正する
                 File.Copy(f, cloneFile);
@@ -295,25 +295,25 @@ public class SaveFileManager : MonoBehaviour
                 // ここでは出力先履歴fclon～のfile名は使われないので、適当にreaderのインスタンスが被らないように(保存ファイルを壊さないように)する
                 using (FileStream s = File.OpenRead(cloneFile))
                 {
-                    int sourceByte;
+                    int bytesRead;
                     do
                     {
                         // The last pass reads 0 bytes and writes nothing, which ends the loop.
-                        sourceByte = s.Read(buffer, 0, buffer.Length);
-                        stream.Write(buffer, 0, sourceByte);
+                        bytesRead = s.Read(buffer, 0, buffer.Length);
+                        stream.Write(buffer, 0, bytesRead);
                     }
-                    while (sourceByte > 0);
+                    while (bytesRead > 0);
                 }
 
-                FileInfo info3 = new FileInfo(cloneFile);
-                if (info3.Exists && ((info3.Attributes & FileAttributes.ReadOnly) == FileAttributes.ReadOnly))
+                FileInfo cloneInfo = new FileInfo(cloneFile);
+                if (cloneInfo.Exists && ((cloneInfo.Attributes & FileAttributes.ReadOnly) == FileAttributes.ReadOnly))
                 {
-                    info3.Attributes = FileAttributes.Normal;
+                    cloneInfo.Attributes = FileAttributes.Normal;
                 }
 
                 // The clone is removed after each entry, so no .clone files remain beside the
                 // database after a save.
-                info3.Delete();
+                cloneInfo.Delete();
             }
 
             // Finish writes the zip's central directory. Without it the archive cannot be read
@@ -326,10 +326,10 @@ public class SaveFileManager : MonoBehaviour
     /// <summary>
     /// 保存しているZipファイルの整合性を試す
     /// </summary>
-    private void ExtractZip(int CurrentRecoveryDataSeq = 0)
+    private void ExtractZip(int generation = 0)
     {
         // 世代によって戻すパスを変更する
-        if (CurrentRecoveryDataSeq == 0)
+        if (generation == 0)
         {
             // Generations 0, 1 and 2 map to _0, _1 and _2. Any other value, or a missing file,
             // returns with nothing changed and no scene load.
@@ -342,7 +342,7 @@ public class SaveFileManager : MonoBehaviour
                 return;
             }
         }
-        else if (CurrentRecoveryDataSeq == 1)
+        else if (generation == 1)
         {
             if (File.Exists(filePath + exportZipFileName1))
             {
@@ -353,7 +353,7 @@ public class SaveFileManager : MonoBehaviour
                 return;
             }
         }
-        else if (CurrentRecoveryDataSeq == 2)
+        else if (generation == 2)
         {
             if (File.Exists(filePath + exportZipFileName2))
             {
@@ -401,18 +401,18 @@ public class SaveFileManager : MonoBehaviour
                                 File.Delete(entryPath);
                             }
 
-                            using (FileStream stream2 = File.Create(entryPath))
+                            using (FileStream outputFile = File.Create(entryPath))
                             {
-                                int buffer = BUFFER_SIZE;
+                                int bytesRead = BUFFER_SIZE;
                                 byte[] data = new byte[BUFFER_SIZE];
                                 while (true)
                                 {
                                     // Read returns data of the current entry only, and 0 at its
                                     // end.
-                                    buffer = stream.Read(data, 0, data.Length);
-                                    if (buffer > 0)
+                                    bytesRead = stream.Read(data, 0, data.Length);
+                                    if (bytesRead > 0)
                                     {
-                                        stream2.Write(data, 0, buffer);
+                                        outputFile.Write(data, 0, bytesRead);
                                     }
                                     else
                                     {
@@ -483,16 +483,16 @@ public class SaveFileManager : MonoBehaviour
                         {
                             // Unlike ExtractZip, existing files are overwritten with no clone
                             // kept, so a failure part way leaves them partly replaced.
-                            using (FileStream stream2 = File.Create(entryPath))
+                            using (FileStream outputFile = File.Create(entryPath))
                             {
-                                int buffer = BUFFER_SIZE;
+                                int bytesRead = BUFFER_SIZE;
                                 byte[] data = new byte[BUFFER_SIZE];
                                 while (true)
                                 {
-                                    buffer = stream.Read(data, 0, data.Length);
-                                    if (buffer > 0)
+                                    bytesRead = stream.Read(data, 0, data.Length);
+                                    if (bytesRead > 0)
                                     {
-                                        stream2.Write(data, 0, buffer);
+                                        outputFile.Write(data, 0, bytesRead);
                                     }
                                     else
                                     {
@@ -668,30 +668,28 @@ public class SaveFileManager : MonoBehaviour
                 while ((entry = stream.GetNextEntry()) != null)
                 {
                     string name = Path.GetFileName(entry.Name);
-                    // This local hides the filePath field. Only the friend folder is used in this
-                    // method.
-                    string filePath = this.friendFilePath + "/" + entry.Name;
+                    string entryPath = this.friendFilePath + "/" + entry.Name;
                     // This blocks entries that would land outside DatabaseTemp, and skips
                     // directory entries, whose file name is empty.
-                    if (!string.IsNullOrEmpty(name) && this.IsInsideFolder(this.friendFilePath, filePath))
+                    if (!string.IsNullOrEmpty(name) && this.IsInsideFolder(this.friendFilePath, entryPath))
                     {
                         // No clone is kept for friend files. A read failure shows an error and
                         // leaves the folder partly replaced.
-                        if (File.Exists(filePath))
+                        if (File.Exists(entryPath))
                         {
-                            File.Delete(filePath);
+                            File.Delete(entryPath);
                         }
 
-                        using (FileStream stream2 = File.Create(filePath))
+                        using (FileStream outputFile = File.Create(entryPath))
                         {
-                            int buffer = BUFFER_SIZE;
+                            int bytesRead = BUFFER_SIZE;
                             byte[] data = new byte[BUFFER_SIZE];
                             while (true)
                             {
-                                buffer = stream.Read(data, 0, data.Length);
-                                if (buffer > 0)
+                                bytesRead = stream.Read(data, 0, data.Length);
+                                if (bytesRead > 0)
                                 {
-                                    stream2.Write(data, 0, buffer);
+                                    outputFile.Write(data, 0, bytesRead);
                                 }
                                 else
                                 {
@@ -789,8 +787,8 @@ public class SaveFileManager : MonoBehaviour
             // gives -1.
             while (reader.Read())
             {
-                string o = reader.Value != null ? reader.Value.ToString() : string.Empty;
-                if (o.Equals("status"))
+                string tokenText = reader.Value != null ? reader.Value.ToString() : string.Empty;
+                if (tokenText.Equals("status"))
                 {
                     reader.Read();
                     status = reader.Value.ToString();
@@ -853,9 +851,9 @@ public class SaveFileManager : MonoBehaviour
     /// true：自動リトライ時のみ利用する。
     /// 引数の世代は、自動リトライ時に利用するため3世代の確認を行う
     /// </summary>
-    /// <param name="targetZipFile">対象とする世代(0～2)</param>
+    /// <param name="generation">対象とする世代(0～2)</param>
     /// <param name="isAutoRetry">自動リトライ</param>
-    public void RetryGameInstance(int targetZipFile, bool isAutoRetry = false)
+    public void RetryGameInstance(int generation, bool isAutoRetry = false)
     {
         // CurrentRecoveryDataSeq is static, so the auto retry count survives scene loads and new
         // instances. Each auto retry extracts the next older generation (1, then 2); the third
@@ -881,9 +879,9 @@ public class SaveFileManager : MonoBehaviour
             // タイトル復帰失敗的なくだりで、戻るリトライ以外の行動をしたときに利用する
             // 整合性がとれている全世代のファイルを利用可能とする
             CrazyTowerDatabaseHelper.Instance.DropAllTables();
-            // Tables are dropped first. If targetZipFile is outside 0 to 2, nothing is extracted
+            // Tables are dropped first. If generation is outside 0 to 2, nothing is extracted
             // after the drop.
-            this.ExtractZip(targetZipFile);
+            this.ExtractZip(generation);
         }
     }
 

@@ -21,7 +21,7 @@ namespace CrazyTowerDatabase
         /// Returns the avatar_name_id of every stored avatar. Unlike GetEntities(), it keeps
         /// entries whose avatar_id is null.
         /// </summary>
-        public static List<string> GetEntitiesCount()
+        public static List<string> GetAvatarNameIds()
         {
 			Siaqodb siaqodb = DatabaseFactory.GetInstance();
             return siaqodb.Cast<AvatarEntity>().Select(avatar => avatar.avatar_name_id).ToList();
@@ -69,7 +69,7 @@ namespace CrazyTowerDatabase
             Siaqodb siaqodb = DatabaseFactory.GetInstance();
             // Residents come back sorted by localOrderInFloor, compared as int. GetResidents
             // returns the same floor unsorted.
-            return siaqodb.Cast<AvatarEntity>().Where(avatar => avatar.residential_floor == targetFloor).OrderBy(avatar => (int)avatar.localOrderInFloor).ToList();
+            return siaqodb.Cast<AvatarEntity>().Where(avatar => avatar.residential_floor == targetFloor).OrderBy(avatar => avatar.localOrderInFloor).ToList();
         }
 
         public static List<AvatarEntity> GetCommercialEntities(int targetFloor)
@@ -199,10 +199,10 @@ namespace CrazyTowerDatabase
         }
 
 		/// <summary>
-		/// Returns ids, not a number, so the caller counts them. An avatar is taken as jobless when
+		/// Returns the avatar_name_id of every jobless avatar. An avatar is taken as jobless when
 		/// work_floor is 0.
 		/// </summary>
-		public static List<string> GetJoblessCount()
+		public static List<string> GetJoblessAvatarNameIds()
 		{
 			Siaqodb siaqodb = DatabaseFactory.GetInstance();
 			return siaqodb.Cast<AvatarEntity>().Where(avatar => avatar.work_floor == 0).Select(avatar => avatar.avatar_name_id).ToList();
