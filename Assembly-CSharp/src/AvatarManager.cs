@@ -390,9 +390,9 @@ public class AvatarManager : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Returns the avatar key, which is lastNameId followed by firstNameId. The format "{0:1000}" writes a
-	/// literal 1 and then three padded digits, so 42 becomes "1042". With "0000", 42 becomes
-	/// "0042". Picking repeats until both names share a culture and the key is unused.
+	/// Returns the avatar key, which is lastNameId followed by firstNameId. The format "{0:1000}"
+	/// writes a literal 1 and then three padded digits, so 42 becomes "1042". With "0000", 42
+	/// becomes "0042". Picking repeats until both names share a culture and the key is unused.
 	/// </summary>
 	private static string GenerateAvatarName(AvatarData avd, int gender)
 	{
